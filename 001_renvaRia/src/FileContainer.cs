@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
-using Microsoft.Xna.Framework.Storage;
 
 namespace renvaRia
 {

@@ -3,7 +3,6 @@ using System.Linq;
 
 using System.IO;
 using System.IO.IsolatedStorage;
-using Microsoft.Xna.Framework.Storage;
 
 namespace renvaRia
 {

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using renvaRia.Graphics;
-using renvaRia.Tweening;
 
 namespace renvaRia.World
 {

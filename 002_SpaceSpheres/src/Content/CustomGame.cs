@@ -7,7 +7,6 @@ using renvaRia.Graphics;
 using renvaRia.World;
 using renvaRia.Input;
 using renvaRia.Managers;
-using SpaceSpheres.Objects;
 using SpaceSpheres.Shaders;
 
 namespace SpaceSpheres.Content

@@ -1,7 +1,6 @@
 using System;
 using renvaRia;
 using renvaRia.Graphics;
-using renvaRia.Physics;
 using renvaRia.World;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
