@@ -1,5 +1,5 @@
 using System;
-using System.Linq;
+using System.Collections.Generic;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -13,64 +13,12 @@ using renvaRia.World;
 namespace SpaceSpheres.Content
 {
     /// <summary>
-    /// Tracks which planet is highlighted, assigns gamepad buttons to planets and moves selected
-    /// planets' rest points.
+    /// Assigns gamepad buttons to planets and moves the first planet's rest point.
     /// </summary>
-    public class PlanetManager : Entity
+    public partial class PlanetManager : Entity
     {
-        int mHiglightedIndex = -1;
-
-        #region initialize / destroy
-
-        public static PlanetManager Create(Scene pScene)
+        private void fUpdateButtons(Scene pScene)
         {
-            PlanetManager tProcess = Entity.fCreate<PlanetManager>(pScene);
-
-            return tProcess;
-        }
-
-        protected override void fDestroy()
-        {
-            base.fDestroy();
-        }
-
-
-
-        #endregion
-
-        public bool Selected(Planet pPlanet)
-        {
-            // Compares with the planet at mHiglightedIndex in group 8, so an index of -1 relies on
-            // Find returning no match.
-            if (pPlanet ==
-                GameBase.Stage.Find<Planet>(8, mHiglightedIndex))
-                return true;
-
-            return false;
-        }
-
-        public bool Highlighted(Planet pPlanet)
-        {
-            if (!GameBase.InputManager.Touch.EventState.HasFlag(BoolEvent.OnTrue) ||
-                mHiglightedIndex < 0)
-                return false;
-
-            if (pPlanet ==
-                GameBase.Stage.Find<Planet>(8, mHiglightedIndex))
-                return true;
-
-            return false;
-        }
-
-        public override void Update(Scene pScene)
-        {
-            base.Update(pScene);
-
-            // Keeps the manager last in the process list so it runs after the other entities.
-            if (pScene.ProcessList.Count > 1)
-                pScene.Swap(this.Index, pScene.ProcessList.Count - 1);
-            
-
             #region RMB
             int tKeyIndex = 0;
             Buttons[] tButtons = new Buttons[4]
@@ -83,28 +31,25 @@ namespace SpaceSpheres.Content
 
             // Walks from the end so the most recent planets get buttons first, in order B, X, Y,
             // A; at most four are labelled.
-            for (int a = pScene.ProcessList.Count - 1; a >= 0; a--)
+            List<Planet> tPlanets = pScene.List<Planet>(8);
+            for (int a = tPlanets.Count - 1; a >= 0; a--)
             {
-                if (pScene.ProcessList[a] is Planet)
+                if (tKeyIndex < tButtons.Length)
                 {
-                    if (tKeyIndex < tButtons.Length)
-                    {
-                        (pScene.ProcessList[a] as Planet).ActiveKey = tButtons[tKeyIndex];
-                        ++tKeyIndex;
-                    }
-                    else
-                        break;
+                    tPlanets[a].ActiveKey = tButtons[tKeyIndex];
+                    tPlanets[a].ActiveKeyImage = tKeyIndex;
+                    ++tKeyIndex;
                 }
+                else
+                    break;
             }
             #endregion
 
-            mHiglightedIndex = pScene.Find<Entity>(12, 0).Index;
-
-            if (!pScene.Pause)
+            if (!pScene.Paused)
             {
-                if (pScene.MouseBuffer.RightButton.EventState.HasFlag(BoolEvent.OnTrue))
+                if (GameBase.Instance.DevInput.GetState(MouseButton.Right, InputType.Pressed))
                 {
-                    if (pScene.Find<Entity>(12, 0).Index != -1)
+                    if (mPlanetSelection != null)
                     {
                         Planet tPlanetSelect = pScene.Find<Planet>(8, 0);
 
@@ -123,11 +68,11 @@ namespace SpaceSpheres.Content
                                 tPosition = tPlanetSelect.PositionStart;
 
                             // If the planet would overlap the new anchor, the anchor is pushed
-                            // back one mask radius away from the mouse.
+                            // one mask radius in the direction from the planet to the mouse.
                             if (Vector2Helper.InRectangle(tPlanetSelect.Position, (tPosition - new Vector2(tMask.Radius)),
                                 tMask.Radius * 2))
                             {
-                                tPosition = tPosition - Vector2Helper.Create(tMask.Radius, Vector2Helper.Direction(GameBase.MousePositionWorld, tPlanetSelect.Position));
+                                tPosition = tPosition - Vector2Helper.Create(tMask.Radius, Vector2Helper.Direction(GameBase.Stage.MousePositionWorld, tPlanetSelect.Position));
                             }
 
                             tPlanetSelect.PositionStart = tPosition;
@@ -141,8 +86,7 @@ namespace SpaceSpheres.Content
                 // here.
                 for (int a = tKeyIndex; a < tButtons.Length; a++)
                 {
-                    if (pScene.GamePadState.IsButtonDown(tButtons[a]) &&
-                        pScene.PreviousButtonState.IsButtonDown(tButtons[a]))
+                    if (GameBase.Instance.DevInput.GetState(tButtons[a], InputType.Down))
                     {
                         Planet tPlanetSelect = pScene.Find<Planet>(8, 0);
 
@@ -161,7 +105,7 @@ namespace SpaceSpheres.Content
                             if (Vector2Helper.InRectangle(tPlanetSelect.Position, (tPosition - new Vector2(tMask.Radius)),
                                 tMask.Radius * 2))
                             {
-                                tPosition = tPosition - Vector2Helper.Create(tMask.Radius, Vector2Helper.Direction(GameBase.MousePositionWorld, tPlanetSelect.Position));
+                                tPosition = tPosition - Vector2Helper.Create(tMask.Radius, Vector2Helper.Direction(GameBase.Stage.MousePositionWorld, tPlanetSelect.Position));
                             }
 
                             tPlanetSelect.PositionStart = tPosition;
@@ -171,16 +115,6 @@ namespace SpaceSpheres.Content
 
                 
             }
-        }
-
-        public override void Draw(SpriteBatch pSpriteBatch, Scene pScene, Vector2 pPosition, float pBaseDepth, float pLayerDivision)
-        {
-            DrawManager.DepthDivisor *= 30;
-
-            DrawManager.Alpha = 1;
-            DrawManager.Blend = Color.White;
-
-
         }
     }
 }

@@ -15,7 +15,7 @@ namespace SpaceSpheres.Content
     /// Handles dragging planets with the mouse and draws the cursor. Selection is dropped whenever
     /// the LevelManager denies control.
     /// </summary>
-    public class PlanetManager : Entity
+    public partial class PlanetManager : Entity
     {
         private Planet mPlanetSelection;
         private Boolean mPlanetSelectionMoving;
@@ -58,6 +58,7 @@ namespace SpaceSpheres.Content
             base.Update(pScene);
             InputManager lDevInput = GameBase.Instance.DevInput;
             mMousePosition = pScene.MousePositionWorld;
+            fUpdateButtons(pScene);
 
             if (!pScene.Find<LevelManager>(7, 0).Control) // if in intro/outro state
             {

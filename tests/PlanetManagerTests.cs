@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using renvaRia;
+using renvaRia.Graphics;
+using renvaRia.World;
+using SpaceSpheres.Content;
+using Xunit;
+
+namespace SpaceSpheres.Tests
+{
+    /// <summary>
+    /// A running round in a scene of its own (800x480, small planets of radius 39.5 on y 240),
+    /// stepped with made-up input through the scene's own Update.
+    /// </summary>
+    [Collection("Game")]
+    public class PlanetManagerTests
+    {
+        private readonly GameFixture mFixture;
+
+        public PlanetManagerTests(GameFixture pFixture)
+        {
+            mFixture = pFixture;
+        }
+
+        private void fLevel(float[] pPlanetX, Action<Scene, List<Planet>> pTest)
+        {
+            mFixture.Run(() =>
+            {
+                Scene tOld = GameBase.Stage;
+                Scene tScene = new Scene(GameBase.Device, (GraphicsDeviceManager)mFixture.Game.Services.GetService(typeof(IGraphicsDeviceManager)), 32);
+                GameBase.Stage = tScene;
+                LevelManager tLevel = LevelManager.Create(tScene, LevelMode.Survival);
+                try
+                {
+                    // The ship's trail needs the stage's particle system.
+                    ParticleSystem.Create(tScene, 7, 1500, BlendState.AlphaBlend);
+                    PlanetManager.Create(tScene);
+                    List<Planet> tPlanets = new List<Planet>();
+                    foreach (float tX in pPlanetX)
+                        tPlanets.Add(PlanetSmall.Create(tScene, new Vector2(tX, 240)));
+                    PlayerShip.Create(tScene, new Vector2(400, 40));
+                    tLevel.StartRound(tScene);
+                    tLevel.SetState(LevelState.None);
+                    pTest(tScene, tPlanets);
+                }
+                finally
+                {
+                    // Destroying the ship stops its engine and gravity loops.
+                    tLevel.Clear(tScene);
+                    GameBase.Stage = tOld;
+                    GameBase.Instance.DevInput.Update(new KeyboardState(), new MouseState(), new GamePadState());
+                }
+            });
+        }
+
+        private static void fFrame(Scene pScene, float pX, float pY, bool pLeft, bool pRight = false, Buttons pPad = Buttons.None)
+        {
+            GameBase.Instance.DevInput.Update(new KeyboardState(),
+                new MouseState((int)pX, (int)pY, 0, pLeft ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released,
+                    pRight ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, ButtonState.Released),
+                new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, pPad));
+            pScene.MousePosition = new Vector2(pX, pY);
+            pScene.Update();
+        }
+
+        [Fact]
+        public void LeftButton_DragsPlanetWhileHeld_ReleaseSpringsItBack()
+        {
+            fLevel(new float[] { 200, 400, 600 }, (pScene, pPlanets) =>
+            {
+                PlanetManager tManager = pScene.Find<PlanetManager>(7, 0);
+                fFrame(pScene, 410, 240, true);
+                Assert.True(tManager.Selected(pPlanets[1]));
+
+                // Held, the drag stays on even off the planet, which follows the mouse.
+                for (int i = 0; i < 30; i++)
+                    fFrame(pScene, 400, 180, true);
+                Assert.True(tManager.Selected(pPlanets[1]));
+                Assert.InRange(pPlanets[1].Y, 180, 190);
+
+                fFrame(pScene, 400, 180, false);
+                Assert.False(tManager.Selected(pPlanets[1]));
+                for (int i = 0; i < 60; i++)
+                    fFrame(pScene, 400, 180, false);
+                Assert.InRange(Vector2.Distance(pPlanets[1].Position, new Vector2(400, 240)), 0, 1);
+            });
+        }
+
+        [Theory]
+        [InlineData(3)]
+        [InlineData(5)]
+        public void Update_HandsOutBXYA_FromTheLastPlanet(int pCount)
+        {
+            float[] tX = new float[pCount];
+            for (int i = 0; i < pCount; i++)
+                tX[i] = 80 + i * 160;
+            fLevel(tX, (pScene, pPlanets) =>
+            {
+                fFrame(pScene, 0, 0, false);
+
+                Buttons[] tOrder = { Buttons.B, Buttons.X, Buttons.Y, Buttons.A };
+                for (int i = 0; i < pCount; i++)
+                {
+                    int tFromLast = pCount - 1 - i;
+                    Assert.Equal(tFromLast < 4 ? (object)tOrder[tFromLast] : null, pPlanets[i].ActiveKey);
+                    Assert.Equal(tFromLast < 4 ? tFromLast : 0, pPlanets[i].ActiveKeyImage);
+                }
+            });
+        }
+
+        // Planets at x 200 (the first), 400 and 790; with three planets A is the unclaimed button.
+        [Theory]
+        // Over a planet on screen: the first planet's rest point moves one radius toward the mouse.
+        [InlineData(400, 240, true, Buttons.None, 200, 239.5f, 240)]
+        // No planet under the mouse.
+        [InlineData(400, 400, true, Buttons.None, 200, 200, 240)]
+        // The first planet is off its rest point by more than its radius.
+        [InlineData(400, 240, true, Buttons.None, 300, 200, 240)]
+        // Over a planet off the screen: the rest point goes to the mouse.
+        [InlineData(810, 240, true, Buttons.None, 200, 810, 240)]
+        // An unclaimed gamepad button held acts without a planet under the mouse; a claimed one does not.
+        [InlineData(200, 400, false, Buttons.A, 200, 200, 279.5f)]
+        [InlineData(200, 400, false, Buttons.B, 200, 200, 240)]
+        public void RightClickOrUnclaimedButton_MovesFirstPlanetsRestPoint(float pMouseX, float pMouseY, bool pRight, Buttons pPad, float pFirstX, float pStartX, float pStartY)
+        {
+            fLevel(new float[] { 200, 400, 790 }, (pScene, pPlanets) =>
+            {
+                fFrame(pScene, pMouseX, pMouseY, false);
+                pPlanets[0].X = pFirstX;
+                fFrame(pScene, pMouseX, pMouseY, false, pRight, pPad);
+
+                Assert.Equal(pStartX, pPlanets[0].PositionStart.X, 2);
+                Assert.Equal(pStartY, pPlanets[0].PositionStart.Y, 2);
+            });
+        }
+    }
+}
