@@ -97,7 +97,7 @@ namespace renvaRia
 		{
 			// The frame rate is read before the visibility check, so it is read even when nothing
 			// is drawn.
-			int fps = GameBase.Instance.TimerManager.FPS;
+			int fps = (int)GameBase.Instance.TimerManager.FPS;
 
 			if ((!Global.DeveloperMode) || (!Visible)) { return; }
 

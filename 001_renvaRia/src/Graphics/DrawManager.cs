@@ -339,7 +339,7 @@ namespace renvaRia.Graphics
 			);
 			sDepthObjectCount++;
 		}
-		public static void DrawRectangle(int pWidth, int pHeight, Vector2 pOrigin, float pScaleX = 1, float pScaleY = 1, float pAngle = 0)
+		public static void DrawRectangle(int pWidth, int pHeight, Vector2 pOrigin = default(Vector2), float pScaleX = 1, float pScaleY = 1, float pAngle = 0)
 		{
 			DrawRectangle(new Rectangle(X, Y, pWidth, pHeight), pOrigin, pScaleX, pScaleY, pAngle);
 		}

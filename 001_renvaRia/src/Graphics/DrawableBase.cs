@@ -144,7 +144,7 @@ namespace renvaRia.Graphics
       /// </summary>
       public virtual Rectangle GetRectanglePerspective(World.Scene pScene, Vector2 pPosition, float pShift)
       {
-         ViewPerspective perspective = pScene.Perspective;
+         World.ViewPerspective perspective = pScene.Perspective;
          pPosition += mPosition;
 
          Vector2 localScale = new Vector2(mScaleX, mScaleY);

@@ -99,7 +99,7 @@ namespace renvaRia.World
                 }
                 for (int i = 0; i < mats.Count; ++i)
                 {
-                    EntityPositional mat = mats[i];
+                    T mat = mats[i];
                     for (int j = 0; j < mat.MaskList.Count; ++j)
                     {
                         CollisionMask mask = mat.MaskList[j];

@@ -87,8 +87,8 @@ namespace renvaRia.World
         /// </summary>
         public float Speed { get { return mVelocity.Length(); } set { mVelocity = Vector2Helper.Create(value, Direction); } }
         /// <summary>
-        /// Setting the direction rotates the current velocity by the given value rather than
-        /// setting an absolute angle; zero velocity stays zero.
+        /// Setting the direction turns the current velocity to point along the given absolute
+        /// heading, keeping its speed; zero velocity stays zero.
         /// </summary>
         public float Direction { get { return Vector2Helper.Direction(Vector2.Zero, mVelocity); } set { mVelocity = Vector2Helper.Rotate(mVelocity, value); } }
         public DrawableSprite Image 
@@ -142,7 +142,7 @@ namespace renvaRia.World
             pMask.Parent = this;
             Debugger.AddDebug(new DebugMessage(this, "Added " + pMask.ToString() + " (" + pMask.GetHashCode().ToString() + ") as collision child at position " + pIndex + ".  Total " + mDrawList.Count + " children.", Color.White), DebugTarget.Allocation);
         }
-        public CollisionMask GetCollide(int pMask)
+        public CollisionMask GetCollide(int pMask = 0)
         {
             return (mCollideList[pMask]);
         }

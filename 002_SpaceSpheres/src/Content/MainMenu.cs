@@ -489,7 +489,7 @@ namespace SpaceSpheres.Content
             }
             switch (this.mCurrentState)
             {
-                case MenuState.Available:
+                case MenuState.None:
                     break;
                 case MenuState.Quit:
                     // On the first frame the timer is 45 and the fade is started. The exit happens
