@@ -17,6 +17,7 @@ namespace renvaRia.Input
       private const int cRepeatInterval = 5;
 
       private static List<InputManager> mTrackers = new List<InputManager>();
+      private static Buttons[] mButtons = Enum.GetValues<Buttons>();
 
       private PlayerIndex mPlayer;
       private Dictionary<string, object[]> mBindings = new Dictionary<string, object[]>();
@@ -57,7 +58,7 @@ namespace renvaRia.Input
          foreach (Keys tKey in pKeyboard.GetPressedKeys())
             fHold(tHeld, tKey);
          // Thumbstick directions count as buttons too; a gamepad that is not connected has none down.
-         foreach (Buttons tButton in Enum.GetValues<Buttons>())
+         foreach (Buttons tButton in mButtons)
             if (tButton != Buttons.None && pGamePad.IsButtonDown(tButton))
                fHold(tHeld, tButton);
          if (pMouse.LeftButton == ButtonState.Pressed)
