@@ -90,7 +90,7 @@ namespace SpaceSpheres.Tests
             mFixture.Run(() =>
             {
                 GraphicsDevice tDevice = GameBase.Device;
-                GraphicsDeviceManager tGraphics = (GraphicsDeviceManager)mFixture.Game.Services.GetService(typeof(IGraphicsDeviceManager));
+                GraphicsDeviceManager tGraphics = mFixture.Graphics;
                 SpriteBatch tBatch = new SpriteBatch(tDevice);
                 Texture2D tSource = new Texture2D(tDevice, 4, 4);
                 Color[] tWhite = new Color[16];

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using Microsoft.Xna.Framework;
 using SpaceSpheres;
 using Xunit;
 
@@ -19,6 +20,11 @@ namespace SpaceSpheres.Tests
         private readonly Thread mThread;
 
         public XnaGame Game;
+
+        public GraphicsDeviceManager Graphics
+        {
+            get { return (GraphicsDeviceManager)Game.Services.GetService(typeof(IGraphicsDeviceManager)); }
+        }
 
         public GameFixture()
         {

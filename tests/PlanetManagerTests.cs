@@ -30,7 +30,7 @@ namespace SpaceSpheres.Tests
             mFixture.Run(() =>
             {
                 Scene tOld = GameBase.Stage;
-                Scene tScene = new Scene(GameBase.Device, (GraphicsDeviceManager)mFixture.Game.Services.GetService(typeof(IGraphicsDeviceManager)), 32);
+                Scene tScene = new Scene(GameBase.Device, mFixture.Graphics, 32);
                 GameBase.Stage = tScene;
                 LevelManager tLevel = LevelManager.Create(tScene, LevelMode.Survival);
                 try

@@ -92,7 +92,7 @@ namespace SpaceSpheres.Tests
         {
             mFixture.Run(() =>
             {
-                GraphicsDeviceManager tManager = (GraphicsDeviceManager)mFixture.Game.Services.GetService(typeof(IGraphicsDeviceManager));
+                GraphicsDeviceManager tManager = mFixture.Graphics;
                 Scene tScene = new Scene(GameBase.Device, tManager, 32);
                 ProbeEntity tSelf = new ProbeEntity(), tKiller = new ProbeEntity(), tVictim = new ProbeEntity(), tLast = new ProbeEntity(), tNew = new ProbeEntity();
                 // Like MainMenu: destroys itself and creates the next entity.

@@ -34,7 +34,7 @@ namespace SpaceSpheres.Tests
             mFixture.Run(() =>
             {
                 GraphicsDevice tDevice = GameBase.Device;
-                GraphicsDeviceManager tGraphics = (GraphicsDeviceManager)mFixture.Game.Services.GetService(typeof(IGraphicsDeviceManager));
+                GraphicsDeviceManager tGraphics = mFixture.Graphics;
                 int tWidth = tGraphics.PreferredBackBufferWidth, tHeight = tGraphics.PreferredBackBufferHeight;
                 SpriteBatch tBatch = new SpriteBatch(tDevice);
                 Texture2D tPicture = new Texture2D(tDevice, tWidth, tHeight);
