@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using renvaRia;
 using renvaRia.World;
@@ -75,6 +76,25 @@ namespace SpaceSpheres.Tests
                 Assert.NotNull(tStage.Find<MainMenu>(6));
             });
             mFixture.Frames(3);
+        }
+
+        [Fact]
+        public void PauseMenuIsDrawnOverItsBackdrop()
+        {
+            mFixture.Run(() =>
+            {
+                fTitle();
+                fPress(Keys.Down);
+                fPress(Keys.Enter, 100);
+                fPress(Keys.Escape, 5);
+                GameBase.Instance.Draw();
+                // The title "Space Spheres" is drawn in yellow from Y 32; under the 0.85 black
+                // backdrop it would be a dark olive.
+                Color[] tBand = new Color[800 * 40];
+                GameBase.Device.GetBackBufferData(new Rectangle(0, 32, 800, 40), tBand, 0, tBand.Length);
+                Assert.Contains(Color.Yellow, tBand);
+                fPress(Keys.Escape, 5);
+            });
         }
 
         [Fact]

@@ -246,11 +246,11 @@ namespace renvaRia.World
         {
             if (mTransformedDrawingEnabled)
             {
-                pSpriteBatch.Begin(SpriteSortMode.FrontToBack, pBlendMode, SamplerState.PointClamp, null, RasterizerState.CullNone, null, GetTransform());
+                pSpriteBatch.Begin(SpriteSortMode.BackToFront, pBlendMode, SamplerState.PointClamp, null, RasterizerState.CullNone, null, GetTransform());
             }
             else
             {
-                pSpriteBatch.Begin(SpriteSortMode.FrontToBack, pBlendMode, SamplerState.PointClamp, null, RasterizerState.CullNone, null);
+                pSpriteBatch.Begin(SpriteSortMode.BackToFront, pBlendMode, SamplerState.PointClamp, null, RasterizerState.CullNone, null);
             }
         }
         public void Pause()
