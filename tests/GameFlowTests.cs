@@ -1,8 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using renvaRia;
+using renvaRia.Graphics;
 using renvaRia.World;
 using SpaceSpheres.Content;
+using SpaceSpheres.Shaders;
 using Xunit;
 
 namespace SpaceSpheres.Tests
@@ -23,11 +28,46 @@ namespace SpaceSpheres.Tests
 
         private static void fStep(params Keys[] pKeys)
         {
+            fStep(new MouseState(), pKeys);
+        }
+
+        private static void fStep(MouseState pMouse, params Keys[] pKeys)
+        {
             GameBase.Music.Update();
             GameBase.Sound.Update();
-            GameBase.Instance.DevInput.Update(new KeyboardState(pKeys), new MouseState(), new GamePadState());
+            GameBase.Instance.DevInput.Update(new KeyboardState(pKeys), pMouse, new GamePadState());
             GameBase.Stage.Update();
+            GameBase.Stage.MousePosition = GameBase.Instance.TransformMousePositionScreen(GameBase.Instance.DevInput.GetMouse());
             GameBase.Instance.EffectManager.Update();
+        }
+
+        private static MouseState fMouse(float pX, float pY, bool pLeft = false)
+        {
+            return new MouseState((int)pX, (int)pY, 0, pLeft ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+        }
+
+        private static void fStepUntil(Func<bool> pDone)
+        {
+            for (int i = 0; i < 600 && !pDone(); i++)
+                fStep();
+            Assert.True(pDone());
+        }
+
+        private static void fDown(int pCount)
+        {
+            for (int i = 0; i < pCount; i++)
+                fPress(Keys.Down);
+        }
+
+        private static T fField<T>(object pObject, string pName)
+        {
+            return (T)pObject.GetType().GetField(pName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pObject);
+        }
+
+        private static LevelManager fLevelAt(Scene pStage, LevelState pState)
+        {
+            fStepUntil(() => pStage.Find<LevelManager>(7) != null && fField<LevelState>(pStage.Find<LevelManager>(7), "mLevelState") == pState);
+            return pStage.Find<LevelManager>(7);
         }
 
         private static void fPress(Keys pKey, int pWait = 1)
@@ -94,6 +134,208 @@ namespace SpaceSpheres.Tests
                 GameBase.Device.GetBackBufferData(new Rectangle(0, 32, 800, 40), tBand, 0, tBand.Length);
                 Assert.Contains(Color.Yellow, tBand);
                 fPress(Keys.Escape, 5);
+            });
+        }
+
+        [Fact]
+        public void HelpPageLeavesOnlyBackWhichReturnsToTheHelpRow()
+        {
+            mFixture.Run(() =>
+            {
+                MainMenu tMenu = fTitle().Find<MainMenu>(6);
+                // Help is row 2.
+                fDown(2);
+                fPress(Keys.Enter);
+                MenuOption[] tRows = fField<MenuOption[]>(tMenu, "mOptions");
+                for (int i = 0; i < 5; i++)
+                    Assert.False(tRows[i].IsVisible);
+                // A move skips the hidden rows to Back.
+                fDown(1);
+                Assert.Equal(5, fField<int>(tMenu, "mCurrentSelection"));
+                fPress(Keys.Enter);
+                Assert.Equal(MenuPage.MainPage, fField<MenuPage>(tMenu, "mCurrentPage"));
+                Assert.Equal(2, fField<int>(tMenu, "mCurrentSelection"));
+            });
+        }
+
+        [Fact]
+        public void RetroLanguageIsUsedAtOnceAndSaved()
+        {
+            mFixture.Run(() =>
+            {
+                CustomGame.CurrentLanguage = Language.langEnglish;
+                CustomGame.ReloadText();
+                MainMenu tMenu = fTitle().Find<MainMenu>(6);
+                // Options is row 3, Language row 1 of its page and Retro row 1 of the languages.
+                fDown(3);
+                fPress(Keys.Enter);
+                fDown(1);
+                fPress(Keys.Enter);
+                fDown(1);
+                fPress(Keys.Enter);
+                Assert.Equal("SPACE SPHERES", GameBase.Text(0, 5, 0));
+                Assert.False(fField<MenuOption[]>(tMenu, "mOptions")[1].IsActive);
+
+                CustomGame.CurrentLanguage = Language.langEnglish;
+                CustomGame.ReadSave();
+                Assert.Equal(Language.langRetro, CustomGame.CurrentLanguage);
+
+                CustomGame.CurrentLanguage = Language.langEnglish;
+                CustomGame.ReloadText();
+                CustomGame.WriteSave();
+            });
+        }
+
+        [Fact]
+        public void ClearHighScoresZeroesAndSavesBothAndPixelates()
+        {
+            mFixture.Run(() =>
+            {
+                CustomGame.HighScoreSurvival = 600;
+                CustomGame.WriteSave();
+                fTitle();
+                fDown(3);
+                fPress(Keys.Enter);
+                // Clear High Scores, row 0, hovered and clicked with the mouse; then Yes, row 4.
+                fStep(fMouse(100, 325));
+                fStep(fMouse(100, 325, true));
+                fDown(1);
+                fPress(Keys.Enter);
+                Assert.Equal(0, CustomGame.HighScoreSurvival + CustomGame.HighScoreAlternate);
+                CustomGame.HighScoreSurvival = 600;
+                CustomGame.ReadSave();
+                Assert.Equal(0, CustomGame.HighScoreSurvival);
+                Assert.Contains(fField<List<EffectHandler>>(GameBase.Instance.EffectManager, "mEffectList"), h => h is PixelateShader);
+            });
+        }
+
+        [Fact]
+        public void MusicPlayerRowPlaysItsTrack()
+        {
+            mFixture.Run(() =>
+            {
+                fTitle();
+                // Options (row 3), Bonus (row 4), Music Player (row 0, past Back), then track row 1.
+                fDown(3);
+                fPress(Keys.Enter);
+                fDown(4);
+                fPress(Keys.Enter);
+                fDown(2);
+                fPress(Keys.Enter);
+                fDown(1);
+                fPress(Keys.Enter, 5);
+                Assert.Equal(0, GameBase.Music.CurrentSong);
+                // Row 2 plays track 3, the one the title starts with.
+                fDown(1);
+                fPress(Keys.Enter, 5);
+                Assert.Equal(3, GameBase.Music.CurrentSong);
+            });
+        }
+
+        [Fact]
+        public void SurvivalRoundRunsToFailureSavesTheHighScoreAndRestarts()
+        {
+            mFixture.Run(() =>
+            {
+                CustomGame.HighScoreSurvival = 0;
+                Scene tStage = fTitle();
+                // Play Survival, row 0, hovered and clicked with the mouse.
+                fStep(fMouse(100, 325));
+                fStep(fMouse(100, 325, true));
+                LevelManager tLevel = fLevelAt(tStage, LevelState.Aim);
+                PlayerShip tShip = tStage.Find<PlayerShip>(8);
+                // Aimed to the right of the ship, the press locks the direction.
+                fStep(fMouse(tShip.X + 100, tShip.Y));
+                fStep(fMouse(tShip.X + 100, tShip.Y, true));
+                fStepUntil(() => tLevel.Running);
+                Vector2 tAt = tShip.Position;
+                int tScore = fField<int>(tLevel, "mScore");
+                fStep();
+                fStep();
+                Assert.True(tShip.X > tAt.X);
+                Assert.Equal(tScore + 2, fField<int>(tLevel, "mScore"));
+
+                Planet tPlanet = tStage.Find<Planet>(8);
+                tShip.Position = tPlanet.Position;
+                fStep();
+                Assert.Equal(LevelState.Failure, fField<LevelState>(tLevel, "mLevelState"));
+                Assert.Null(tStage.Find<PlayerShip>(8));
+                tScore = fField<int>(tLevel, "mScore");
+                Assert.Equal(tScore, CustomGame.HighScoreSurvival);
+                CustomGame.HighScoreSurvival = 0;
+                CustomGame.ReadSave();
+                Assert.Equal(tScore, CustomGame.HighScoreSurvival);
+
+                fLevelAt(tStage, LevelState.Restart);
+                fLevelAt(tStage, LevelState.Ready);
+                Assert.DoesNotContain(tPlanet, tStage.List<Planet>(8));
+                Assert.NotEmpty(tStage.List<Planet>(8));
+                Assert.NotNull(tStage.Find<PlayerShip>(8));
+                tLevel.Clear(tStage);
+            });
+        }
+
+        [Fact]
+        public void TargetPushFieldPushesTheShipAwayWithoutHarm()
+        {
+            mFixture.Run(() =>
+            {
+                Scene tStage = fTitle();
+                fDown(1);
+                fPress(Keys.Enter);
+                LevelManager tLevel = fLevelAt(tStage, LevelState.Aim);
+                fStep();
+                fStep(fMouse(0, 0, true));
+                fStepUntil(() => tLevel.Running);
+                // The ship alone with one push field: the other fields and the meteors go.
+                PlanetPush tPush = tStage.Find<PlanetPush>(8);
+                foreach (Planet tOther in tStage.List<Planet>(8))
+                    if (tOther != tPush)
+                        Entity.Destroy(tStage, tOther);
+                Entity.DestroyAll<Meteor>(tStage);
+                PlayerShip tShip = tStage.Find<PlayerShip>(8);
+                tShip.Position = tPush.Position + new Vector2(0, 60);
+                tShip.Velocity = Vector2.Zero;
+                // The first frame moves it by the velocity before the push adds to it.
+                fStep();
+                float tDistance = 60;
+                for (int i = 0; i < 20; i++)
+                {
+                    fStep();
+                    Assert.True(Vector2.Distance(tShip.Position, tPush.Position) > tDistance);
+                    tDistance = Vector2.Distance(tShip.Position, tPush.Position);
+                }
+                Assert.Same(tShip, tStage.Find<PlayerShip>(8));
+                tLevel.Clear(tStage);
+            });
+        }
+
+        [Fact]
+        public void DebuggerKeyThenPPausesAndResumesTheStage()
+        {
+            // The keyboard's list of held keys, which SDL's key events fill: whole frames of the
+            // game read it through GameBase.Update, where the debugger key is handled.
+            List<Keys> tKeys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            mFixture.Run(() =>
+            {
+                BgSpace tStars = fTitle().Find<BgSpace>(10);
+                Action<Keys> tPress = (pKey) =>
+                {
+                    tKeys.Add(pKey);
+                    mFixture.Game.RunOneFrame();
+                    tKeys.Clear();
+                    mFixture.Game.RunOneFrame();
+                };
+                tPress(Keys.OemTilde);
+                Assert.True(Debugger.Instance.Visible);
+                tPress(Keys.P);
+                Vector2 tAt = tStars.Position;
+                mFixture.Game.RunOneFrame();
+                Assert.Equal(tAt, tStars.Position);
+                tPress(Keys.P);
+                Assert.NotEqual(tAt, tStars.Position);
+                tPress(Keys.OemTilde);
+                Assert.False(Debugger.Instance.Visible);
             });
         }
 
