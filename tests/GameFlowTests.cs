@@ -165,6 +165,7 @@ namespace SpaceSpheres.Tests
             {
                 CustomGame.CurrentLanguage = Language.langEnglish;
                 CustomGame.ReloadText();
+                CustomGame.WriteSave();
                 MainMenu tMenu = fTitle().Find<MainMenu>(6);
                 // Options is row 3, Language row 1 of its page and Retro row 1 of the languages.
                 fDown(3);
@@ -238,6 +239,7 @@ namespace SpaceSpheres.Tests
             mFixture.Run(() =>
             {
                 CustomGame.HighScoreSurvival = 0;
+                CustomGame.WriteSave();
                 Scene tStage = fTitle();
                 // Play Survival, row 0, hovered and clicked with the mouse.
                 fStep(fMouse(100, 325));
