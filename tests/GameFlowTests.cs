@@ -13,8 +13,8 @@ using Xunit;
 namespace SpaceSpheres.Tests
 {
     /// <summary>
-    /// The game's jobs as a player runs them: keys go to DevInput, and the stage and the effects
-    /// update as GameBase.Update runs them once the devices are read.
+    /// The game's jobs as a player runs them: keys and the mouse go to DevInput, and the stage and
+    /// the effects update as GameBase.Update runs them once the devices are read.
     /// </summary>
     [Collection("Game")]
     public class GameFlowTests
@@ -39,6 +39,22 @@ namespace SpaceSpheres.Tests
             GameBase.Stage.Update();
             GameBase.Stage.MousePosition = GameBase.Instance.TransformMousePositionScreen(GameBase.Instance.DevInput.GetMouse());
             GameBase.Instance.EffectManager.Update();
+        }
+
+        private static void fPress(Keys pKey, int pWait = 1)
+        {
+            fStep(pKey);
+            for (int i = 0; i < pWait; i++)
+                fStep();
+        }
+
+        private static Scene fTitle()
+        {
+            GameBase.Instance.ResetStage();
+            CustomGame.CreateStage();
+            // One frame with nothing held, whatever input an earlier test left behind.
+            fStep();
+            return GameBase.Stage;
         }
 
         private static MouseState fMouse(float pX, float pY, bool pLeft = false)
@@ -68,22 +84,6 @@ namespace SpaceSpheres.Tests
         {
             fStepUntil(() => pStage.Find<LevelManager>(7) != null && fField<LevelState>(pStage.Find<LevelManager>(7), "mLevelState") == pState);
             return pStage.Find<LevelManager>(7);
-        }
-
-        private static void fPress(Keys pKey, int pWait = 1)
-        {
-            fStep(pKey);
-            for (int i = 0; i < pWait; i++)
-                fStep();
-        }
-
-        private static Scene fTitle()
-        {
-            GameBase.Instance.ResetStage();
-            CustomGame.CreateStage();
-            // One frame with nothing held, whatever input an earlier test left behind.
-            fStep();
-            return GameBase.Stage;
         }
 
         [Fact]
