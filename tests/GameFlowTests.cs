@@ -304,8 +304,9 @@ namespace SpaceSpheres.Tests
                 for (int i = 0; i < 20; i++)
                 {
                     fStep();
-                    Assert.True(Vector2.Distance(tShip.Position, tPush.Position) > tDistance);
-                    tDistance = Vector2.Distance(tShip.Position, tPush.Position);
+                    float tNow = Vector2.Distance(tShip.Position, tPush.Position);
+                    Assert.True(tNow > tDistance);
+                    tDistance = tNow;
                 }
                 Assert.Same(tShip, tStage.Find<PlayerShip>(8));
                 tLevel.Clear(tStage);
