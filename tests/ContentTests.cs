@@ -75,5 +75,19 @@ namespace SpaceSpheres.Tests
                     Assert.InRange(GameBase.Resources.GetSoundEffect(i).Duration, TimeSpan.FromSeconds(0.05), TimeSpan.FromSeconds(1));
             });
         }
+
+        [Fact]
+        public void RemovedSoundAndEffectLoadAgainFromTheSamePath()
+        {
+            mFixture.Run(() =>
+            {
+                GameBase.Resources.RemoveSoundEffect(103);
+                GameBase.Resources.AddSoundEffect(103, "Sounds/SFX/sfxMeteorBounce");
+                Assert.False(GameBase.Resources.GetSoundEffect(103).IsDisposed);
+                GameBase.Resources.RemoveEffect(3);
+                GameBase.Resources.AddEffect(3, "Shaders/invert");
+                Assert.False(GameBase.Resources.GetEffect(3).IsDisposed);
+            });
+        }
     }
 }

@@ -194,12 +194,17 @@ namespace SpaceSpheres.Tests
                 bool tMusic = CustomGame.MusicEnabled, tSound = CustomGame.SoundEnabled;
                 try
                 {
+                    CustomGame.HighScoreSurvival = 123456789;
+                    CustomGame.HighScoreAlternate = 987654321;
+                    CustomGame.WriteSave();
                     CustomGame.HighScoreSurvival = 1234;
                     CustomGame.HighScoreAlternate = 56;
                     CustomGame.CurrentLanguage = Language.langSpanish;
                     CustomGame.MusicEnabled = false;
                     CustomGame.SoundEnabled = true;
                     CustomGame.WriteSave();
+                    // The shorter save replaces the longer one whole, no old tail left behind.
+                    Assert.Equal(new[] { "1234", "56", "2", "0 1" }, File.ReadAllLines(FileContainer.Create("Saves\\", "saveData").FileNameFull));
                     CustomGame.HighScoreSurvival = CustomGame.HighScoreAlternate = 0;
                     CustomGame.CurrentLanguage = Language.langEnglish;
                     CustomGame.MusicEnabled = true;

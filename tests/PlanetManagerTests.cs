@@ -86,6 +86,13 @@ namespace SpaceSpheres.Tests
                 for (int i = 0; i < 60; i++)
                     fFrame(pScene, 400, 180, false);
                 Assert.InRange(Vector2.Distance(pPlanets[1].Position, new Vector2(400, 240)), 0, 1);
+
+                // Zoomed in twice about the camera at the screen centre, a press 10 right of the
+                // centre lies 5 right of the planet's centre in the world.
+                pScene.Camera.Zoom = 2;
+                fFrame(pScene, 410, 240, true);
+                Assert.Equal(new Vector2(405, 240), pScene.MousePositionWorld);
+                Assert.True(tManager.Selected(pPlanets[1]));
             });
         }
 

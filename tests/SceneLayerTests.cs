@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using renvaRia;
+using renvaRia.Graphics;
 using renvaRia.World;
 using Xunit;
 
@@ -109,6 +110,32 @@ namespace SpaceSpheres.Tests
                 tKiller.OnUpdate = null;
                 tScene.Update();
                 Assert.Equal(new[] { 1, 2, 0, 2, 1 }, new[] { tSelf.Updates, tKiller.Updates, tVictim.Updates, tLast.Updates, tNew.Updates });
+            });
+        }
+
+        [Fact]
+        public void DrawRectangle_OnePixelWideFillsJustItsColumn()
+        {
+            mFixture.Run(() =>
+            {
+                RenderTarget2D tTarget = new RenderTarget2D(GameBase.Device, 16, 8);
+                SpriteBatch tBatch = new SpriteBatch(GameBase.Device);
+                GameBase.Device.SetRenderTarget(tTarget);
+                GameBase.Device.Clear(Color.Transparent);
+                tBatch.Begin();
+                DrawManager.Surface = tBatch;
+                DrawManager.Blend = Color.White;
+                DrawManager.Alpha = 1;
+                DrawManager.DrawRectangle(new Rectangle(10, 2, 1, 4), Vector2.Zero);
+                tBatch.End();
+                GameBase.Device.SetRenderTarget(null);
+
+                Color[] tPixels = new Color[16 * 8];
+                tTarget.GetData(tPixels);
+                for (int i = 0; i < tPixels.Length; i++)
+                    Assert.Equal(i % 16 == 10 && i / 16 >= 2 && i / 16 < 6 ? Color.White : Color.Transparent, tPixels[i]);
+                tBatch.Dispose();
+                tTarget.Dispose();
             });
         }
     }

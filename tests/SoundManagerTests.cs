@@ -98,5 +98,28 @@ namespace SpaceSpheres.Tests
                 Assert.True(tBounce.Instance.IsDisposed);
             });
         }
+
+        [Fact]
+        public void Music_ResumingATrackTakenOffThePlaylistLeavesNothingPaused()
+        {
+            mFixture.Run(() =>
+            {
+                MusicManager tMusic = new MusicManager();
+                tMusic.SetPlaylist(0);
+                tMusic.Update();
+                tMusic.Pause();
+                tMusic.SetPlaylist(1);
+                tMusic.Resume();
+                tMusic.Update();
+                Assert.Equal(1, tMusic.CurrentSong);
+
+                // The dropped track is gone, so the next pause and resume work on track 1 alone.
+                tMusic.Pause();
+                tMusic.Resume();
+                Assert.Equal(1, tMusic.CurrentSong);
+                tMusic.Enabled = false;
+                tMusic.Update();
+            });
+        }
     }
 }

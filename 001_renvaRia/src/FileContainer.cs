@@ -96,9 +96,8 @@ namespace renvaRia
 
 			CreateDirectories();
 
-			// File.OpenWrite does not truncate the file. When the new text is shorter, the end of
-			// the old file stays behind.
-			this.mFileStream = File.OpenWrite(FileNameFull);
+			// FileMode.Create empties an existing file, so no end of the old text stays behind.
+			this.mFileStream = File.Open(FileNameFull, FileMode.Create, FileAccess.Write);
 			this.mStreamWriter = new StreamWriter(mFileStream);
 
 			this.mIsOpen = true;

@@ -80,9 +80,8 @@ namespace renvaRia
 
 			CreateDirectories();
 
-			// OpenOrCreate keeps the existing contents, so shorter new text leaves the old tail in
-			// place, the same as the disk version.
-			this.mFileStream = this.mStorageContainer.OpenFile(FileNameFull, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
+			// FileMode.Create empties an existing file, the same as the disk version.
+			this.mFileStream = this.mStorageContainer.OpenFile(FileNameFull, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
 			this.mStreamWriter = new StreamWriter(this.mFileStream);
 
 			this.mIsOpen = true;

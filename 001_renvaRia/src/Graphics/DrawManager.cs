@@ -320,10 +320,9 @@ namespace renvaRia.Graphics
 			if (!FloatHelper.InBounds(sBaseDepth, 0f, 1f) || Alpha <= 0)
 				return;
 
-			// Origin is given in rectangle pixels and rescaled to the 1x1 source texture. A width
-			// or height of 1 divides by zero here.
-			pOrigin.X = pOrigin.X / (pRectangle.Width - 1);
-			pOrigin.Y = pOrigin.Y / (pRectangle.Height - 1);
+			// Origin is given in rectangle pixels and rescaled to the 1x1 source texture.
+			pOrigin.X = pOrigin.X / pRectangle.Width;
+			pOrigin.Y = pOrigin.Y / pRectangle.Height;
 
 			Surface.Draw
 			(
@@ -333,7 +332,7 @@ namespace renvaRia.Graphics
 				Blend * Math.Min(Alpha, 1),
 				(float)(AngleHelper.Rad(pAngle) % MathHelper.TwoPi),
 				pOrigin,
-				new Vector2((1 + pRectangle.Width) * pScaleX, (1 + pRectangle.Height) * pScaleY),
+				new Vector2(pRectangle.Width * pScaleX, pRectangle.Height * pScaleY),
 				SpriteEffect,
 				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
 			);
@@ -384,8 +383,8 @@ namespace renvaRia.Graphics
 			float tLengthBC = (float)Vector2Helper.Distance(pPointB, pPointC);
 			float tLengthCA = (float)Vector2Helper.Distance(pPointC, pPointA);
 
-			// Sweeping across the shortest side needs the fewest lines. An edge of zero length
-			// gives 0/0 in the lerp.
+			// Sweeping across the shortest side needs the fewest lines. An edge shorter than 1 is
+			// only swept at 0, so dividing by at least 1 keeps an edge of zero length from 0/0.
 			float tShortest = (float)Math.Min(Math.Min(tLengthAB, tLengthBC), tLengthCA);
 			float tLoop = 0;
 			// Step of 1 gives about one line per pixel of the shortest side; larger steps draw
@@ -394,17 +393,17 @@ namespace renvaRia.Graphics
 			if (tShortest == tLengthAB)
 			{
 				for (tLoop = 0; tLoop <= tLengthAB; tLoop += tIncrement)
-					DrawLine(pPointC, Vector2.Lerp(pPointA, pPointB, tLoop / tLengthAB));
+					DrawLine(pPointC, Vector2.Lerp(pPointA, pPointB, tLoop / Math.Max(tLengthAB, 1)));
 			}
 			else if (tShortest == tLengthBC)
 			{
 				for (tLoop = 0; tLoop <= tLengthBC; tLoop += tIncrement)
-					DrawLine(pPointA, Vector2.Lerp(pPointB, pPointC, tLoop / tLengthBC));
+					DrawLine(pPointA, Vector2.Lerp(pPointB, pPointC, tLoop / Math.Max(tLengthBC, 1)));
 			}
 			else
 			{
 				for (tLoop = 0; tLoop <= tLengthCA; tLoop += tIncrement)
-					DrawLine(pPointB, Vector2.Lerp(pPointC, pPointA, tLoop / tLengthCA));
+					DrawLine(pPointB, Vector2.Lerp(pPointC, pPointA, tLoop / Math.Max(tLengthCA, 1)));
 			}
 		}
 		public static void DrawTriangleOutline(Vector2 pPointA, Vector2 pPointB, Vector2 pPointC)

@@ -11,6 +11,10 @@ namespace renvaRia.Graphics
 		#region Constructor
 		public SpriteSheet( ContentManager pManager, string pFile )
 		{
+			// A sheet that was removed earlier left its disposed texture in the content manager's
+			// cache, so it is dropped there and loaded anew.
+			if ( pManager.Load<Texture2D>( pFile ).IsDisposed )
+				pManager.UnloadAsset( pFile );
 			mTexture = pManager.Load<Texture2D>( pFile );
 
 			StreamReader lConfigFile = new StreamReader( TitleContainer.OpenStream( "Content\\" + pFile + "_config.txt" ) );

@@ -127,6 +127,7 @@ namespace renvaRia.Managers
                 mSongPausedInstance.Stop();
                 mSongPausedInstance.Dispose();
                 mSongPausedInstance = null;
+                mSongPaused = -1;
                 return;
             }
 

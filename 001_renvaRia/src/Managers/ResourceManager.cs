@@ -82,6 +82,10 @@ namespace renvaRia.Managers
         public void AddSoundEffect(int pSoundIndex, string pSoundFilePath)
         {
             Debugger.AddDebug(new DebugMessage(this, String.Format("Loading SoundEffect (index {0}) from {1}", pSoundIndex, pSoundFilePath), Color.Yellow), DebugTarget.Content);
+            // A sound that RemoveSoundEffect disposed is still in the content manager's cache, so it
+            // is dropped there and loaded anew.
+            if (mContentManager.Load<SoundEffect>(pSoundFilePath).IsDisposed)
+                mContentManager.UnloadAsset(pSoundFilePath);
             mSoundEffects.Add(pSoundIndex, mContentManager.Load<SoundEffect>(pSoundFilePath));
         }
         public void RemoveSoundEffect(int pSoundIndex)
@@ -98,6 +102,10 @@ namespace renvaRia.Managers
         public void AddEffect(int pEffectIndex, string pEffectFilePath)
         {
             Debugger.AddDebug(new DebugMessage(this, String.Format("Loading Effect (index {0}) from {1}", pEffectIndex, pEffectFilePath), Color.Yellow), DebugTarget.Content);
+            // An effect that RemoveEffect disposed is still in the content manager's cache, so it is
+            // dropped there and loaded anew.
+            if (mContentManager.Load<Effect>(pEffectFilePath).IsDisposed)
+                mContentManager.UnloadAsset(pEffectFilePath);
             mEffects.Add(pEffectIndex, mContentManager.Load<Effect>(pEffectFilePath));
         }
         public void RemoveEffect(int pEffectIndex)
@@ -120,7 +128,7 @@ namespace renvaRia.Managers
         public void AddStrings(int pStringIndex, string pStringFilePath)
         {
             Debugger.AddDebug(new DebugMessage(this, String.Format("Loading Text Data (index {0}) from {1}", pStringIndex, pStringFilePath), Color.Yellow), DebugTarget.Content);
-            StreamReader vInput = new StreamReader(TitleContainer.OpenStream(mContentPathHeader + pStringFilePath + ".txt"));
+            using StreamReader vInput = new StreamReader(TitleContainer.OpenStream(mContentPathHeader + pStringFilePath + ".txt"));
             if (!mStrings.ContainsKey(pStringIndex))
                 mStrings.Add(pStringIndex, new Dictionary<int, List<string>>());
 
@@ -162,7 +170,6 @@ namespace renvaRia.Managers
                 Debugger.AddDebugHidden(new DebugMessage(this, String.Format("Added Text Data \"{0}\" to key {1} in database {2}", vLine, vIndex, pStringIndex), Color.Yellow), DebugTarget.Content);
                 mStrings[pStringIndex][vIndex].Add(vLine);
             }
-            vInput.Dispose();
         }
         public void RemoveStrings(int pStringIndex)
         {

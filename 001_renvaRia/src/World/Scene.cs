@@ -60,11 +60,11 @@ namespace renvaRia.World
         }
         public Vector2 PositionTransformToWorld(Vector2 pVector)
         {
-            pVector += Camera.Position;
             // Uses the camera size through Width and Height, so a screen point at the centre maps
-            // to the camera position, divided by zoom.
+            // to the camera position; only the offset from the centre is divided by zoom.
             pVector -= new Vector2(Width / 2, Height / 2);
             pVector /= Camera.Zoom;
+            pVector += Camera.Position;
             return (pVector);
         }
         public void ResetView()
