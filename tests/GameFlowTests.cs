@@ -108,14 +108,42 @@ namespace SpaceSpheres.Tests
                 fPress(Keys.Escape, 5);
                 Assert.Null(tStage.Find<PauseMenu>(6));
 
-                // The first Down skips the label rows to row 3, back to the title.
+                // The first Down skips the label rows to row 3, back to the title, however long
+                // it is held; Esc during the countdown does not stop it.
                 fPress(Keys.Escape, 5);
+                fStep(Keys.Down);
                 fPress(Keys.Down);
-                fPress(Keys.Enter, 100);
+                fPress(Keys.Enter, 5);
+                fPress(Keys.Escape, 100);
                 Assert.Null(tStage.Find<LevelManager>(7));
                 Assert.NotNull(tStage.Find<MainMenu>(6));
             });
             mFixture.Frames(3);
+        }
+
+        [Fact]
+        public void GameStepsSixtyTimesASecondHoweverFastItCouldRun()
+        {
+            mFixture.Run(() =>
+            {
+                Scene tStage = fTitle();
+                ProbeEntity tProbe = new ProbeEntity();
+                tStage.Add(tProbe, 20);
+                // Without drawing, a frame takes next to no time. The first one catches up on the
+                // time since the last.
+                mFixture.Game.SuppressDraw();
+                mFixture.Game.RunOneFrame();
+                int tStart = tProbe.Updates;
+                System.Diagnostics.Stopwatch tClock = System.Diagnostics.Stopwatch.StartNew();
+                while (tClock.ElapsedMilliseconds < 500)
+                {
+                    mFixture.Game.SuppressDraw();
+                    mFixture.Game.RunOneFrame();
+                }
+                Entity.Destroy(tStage, tProbe);
+                // The frame-counted timers and speeds are set for 60 steps a second.
+                Assert.InRange(tProbe.Updates - tStart, 25, 32);
+            });
         }
 
         [Fact]

@@ -118,29 +118,30 @@ namespace SpaceSpheres.Tests
             });
         }
 
-        // Planets at x 200 (the first), 400 and 790; with three planets A is the unclaimed button.
+        // Planets at x 200, 400 and 790 hold Y, X and B; with three planets A is the unclaimed button.
         [Theory]
-        // Over a planet on screen: the first planet's rest point moves one radius toward the mouse.
-        [InlineData(400, 240, true, Buttons.None, 200, 239.5f, 240)]
+        // Over the second planet on screen: its rest point moves one radius toward the mouse.
+        [InlineData(410, 240, true, Buttons.None, 1, 400, 439.5f, 240)]
         // No planet under the mouse.
-        [InlineData(400, 400, true, Buttons.None, 200, 200, 240)]
-        // The first planet is off its rest point by more than its radius.
-        [InlineData(400, 240, true, Buttons.None, 300, 200, 240)]
-        // Over a planet off the screen: the rest point goes to the mouse.
-        [InlineData(810, 240, true, Buttons.None, 200, 810, 240)]
-        // An unclaimed gamepad button held acts without a planet under the mouse; a claimed one does not.
-        [InlineData(200, 400, false, Buttons.A, 200, 200, 279.5f)]
-        [InlineData(200, 400, false, Buttons.B, 200, 200, 240)]
-        public void RightClickOrUnclaimedButton_MovesFirstPlanetsRestPoint(float pMouseX, float pMouseY, bool pRight, Buttons pPad, float pFirstX, float pStartX, float pStartY)
+        [InlineData(400, 400, true, Buttons.None, 1, 400, 400, 240)]
+        // The highlighted planet is off its rest point by more than its radius.
+        [InlineData(410, 240, true, Buttons.None, 1, 500, 400, 240)]
+        // Over the last planet, the mouse off the screen: the rest point goes past the mouse.
+        [InlineData(810, 240, true, Buttons.None, 2, 790, 849.5f, 240)]
+        // A labelled button held acts on its own planet without a planet under the mouse; the
+        // unclaimed one does nothing.
+        [InlineData(200, 400, false, Buttons.Y, 0, 200, 200, 279.5f)]
+        [InlineData(200, 400, false, Buttons.A, 0, 200, 200, 240)]
+        public void RightClickOrLabelledButton_MovesThatPlanetsRestPoint(float pMouseX, float pMouseY, bool pRight, Buttons pPad, int pPlanet, float pPlanetX, float pStartX, float pStartY)
         {
             fLevel(new float[] { 200, 400, 790 }, (pScene, pPlanets) =>
             {
                 fFrame(pScene, pMouseX, pMouseY, false);
-                pPlanets[0].X = pFirstX;
+                pPlanets[pPlanet].X = pPlanetX;
                 fFrame(pScene, pMouseX, pMouseY, false, pRight, pPad);
 
-                Assert.Equal(pStartX, pPlanets[0].PositionStart.X, 2);
-                Assert.Equal(pStartY, pPlanets[0].PositionStart.Y, 2);
+                Assert.Equal(pStartX, pPlanets[pPlanet].PositionStart.X, 2);
+                Assert.Equal(pStartY, pPlanets[pPlanet].PositionStart.Y, 2);
             });
         }
     }

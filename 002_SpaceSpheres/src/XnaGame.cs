@@ -23,9 +23,9 @@ namespace SpaceSpheres
 
             gameBase = new GameBase(this);
 
-            // Variable time step: Update runs once per frame, and the frame-counted effect timers
-            // follow the frame rate.
-            IsFixedTimeStep = false;
+            // Fixed time step: Update runs 60 times a second whatever the frame rate, as the
+            // frame-counted timers and speeds expect.
+            IsFixedTimeStep = true;
         }
 
         /// <summary>

@@ -453,7 +453,7 @@ namespace SpaceSpheres.Content
                     {   //RETURN 
                         this.fSoundSelection();
                         this.fChangePages(MenuPage.MainPage);
-                        this.mCurrentSelection = 4;
+                        this.mCurrentSelection = 5;
                     }
                     break;
                 default:

@@ -198,10 +198,10 @@ namespace SpaceSpheres.Content
 			if (lInput.MouseMoved)
 				if (lControl)
 					mMouseMode = true;
-			if (lInput.GetStateNamed("up", InputType.Down))
+			if (lInput.GetStateNamed("up", InputType.Repeat))
 				if (lControl)
 					lMove--;
-			if (lInput.GetStateNamed("down", InputType.Down))
+			if (lInput.GetStateNamed("down", InputType.Repeat))
 				if (lControl)
 					lMove++;
 			if (lMove != 0)
@@ -237,7 +237,7 @@ namespace SpaceSpheres.Content
 
 			// Escape Menu
 			if (mTimerPause-- <= 0)
-				if (GameBase.Instance.DevInput.GetStateNamed("pause", InputType.Pressed)) // Escape Pressed
+				if (lControl && GameBase.Instance.DevInput.GetStateNamed("pause", InputType.Pressed)) // Escape Pressed
 				{
 					fEvaluateSelection(4);
 					// Return at once, because the menu has been destroyed.

@@ -13,7 +13,8 @@ using renvaRia.World;
 namespace SpaceSpheres.Content
 {
     /// <summary>
-    /// Assigns gamepad buttons to planets and moves the first planet's rest point.
+    /// Assigns gamepad buttons to planets and moves the rest point of the highlighted planet, or of
+    /// the planet whose button is held.
     /// </summary>
     public partial class PlanetManager : Entity
     {
@@ -51,7 +52,7 @@ namespace SpaceSpheres.Content
                 {
                     if (mPlanetSelection != null)
                     {
-                        Planet tPlanetSelect = pScene.Find<Planet>(8, 0);
+                        Planet tPlanetSelect = mPlanetSelection;
 
                         if (tPlanetSelect != null)
                         {
@@ -82,13 +83,12 @@ namespace SpaceSpheres.Content
                     }
                 }
 
-                // Starts from tKeyIndex, so only buttons left unassigned to planets are checked
-                // here.
-                for (int a = tKeyIndex; a < tButtons.Length; a++)
+                // Only the buttons handed out above are checked, each for the planet that got it.
+                for (int a = 0; a < tKeyIndex; a++)
                 {
                     if (GameBase.Instance.DevInput.GetState(tButtons[a], InputType.Down))
                     {
-                        Planet tPlanetSelect = pScene.Find<Planet>(8, 0);
+                        Planet tPlanetSelect = tPlanets[tPlanets.Count - 1 - a];
 
                         if (tPlanetSelect != null)
                         {

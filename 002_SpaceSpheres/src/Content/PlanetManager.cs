@@ -63,6 +63,7 @@ namespace SpaceSpheres.Content
             if (!pScene.Find<LevelManager>(7, 0).Control) // if in intro/outro state
             {
                 mPlanetSelection = null;
+                mPlanetSelectionMoving = false;
                 return;
             }
             // While a drag is in progress the same planet stays selected until the left button is
