@@ -50,7 +50,7 @@ namespace renvaRia.Graphics
 			// Depth falls by 1/DepthDivisor for each item drawn since the last depth reset, so
 			// later items sort just in front or behind earlier ones. Base 1, divisor 100, third
 			// item gives 1 - 3/100 = 0.97.
-			get { return (float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f); }
+			get { return MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f); }
 		}
 
 		public static TextAlign AlignX = TextAlign.Left;
@@ -114,7 +114,7 @@ namespace renvaRia.Graphics
 				pOrigin,
 				new Vector2(pScaleX, pScaleY),
 				SpriteEffect,
-				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
+				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
 			);
 			// Each drawn item moves the running depth one step, so the count grows only when
 			// something was actually drawn, not when it was culled.
@@ -140,7 +140,7 @@ namespace renvaRia.Graphics
 				pImage.Origin,
 				new Vector2(pImage.ScaleX, pImage.ScaleY),
 				SpriteEffect,
-				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
+				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
 			);
 			sDepthObjectCount++;
 		}
@@ -154,21 +154,21 @@ namespace renvaRia.Graphics
 
 			// Alignment is recomputed for every call from the current font, AlignX and AlignY;
 			// Font must be set before drawing text.
-			Vector2 pOrigin = new Vector2();
+			Vector2 tOrigin = new Vector2();
 			Vector2 tTextSize = Font.MeasureString(pText);
 			if (AlignX == TextAlign.Left)
-				pOrigin.X = 0;
+				tOrigin.X = 0;
 			else if (AlignX == TextAlign.Center)
-				pOrigin.X = (tTextSize.X - 1) / 2;
+				tOrigin.X = (tTextSize.X - 1) / 2;
 			else
-				pOrigin.X = tTextSize.X - 1;
+				tOrigin.X = tTextSize.X - 1;
 
 			if (AlignY == TextAlign.Top)
-				pOrigin.Y = 0;
+				tOrigin.Y = 0;
 			else if (AlignY == TextAlign.Center)
-				pOrigin.Y = (tTextSize.Y - 1) / 2;
+				tOrigin.Y = (tTextSize.Y - 1) / 2;
 			else
-				pOrigin.Y = tTextSize.Y - 1;
+				tOrigin.Y = tTextSize.Y - 1;
 
 			Surface.DrawString
 			(
@@ -177,10 +177,10 @@ namespace renvaRia.Graphics
 				new Vector2(DrawManager.X, DrawManager.Y),
 				Blend * Math.Min(Alpha, 1),
 				(float)(AngleHelper.Rad(pAngle) % MathHelper.TwoPi),
-				pOrigin,
+				tOrigin,
 				new Vector2(pScaleX, pScaleY),
 				SpriteEffect,
-				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
+				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
 			);
 			sDepthObjectCount++;
 		}
@@ -191,21 +191,21 @@ namespace renvaRia.Graphics
 			if (!FloatHelper.InBounds(sBaseDepth, 0f, 1f) || Alpha <= 0)
 				return;
 
-			Vector2 pOrigin = new Vector2();
+			Vector2 tOrigin = new Vector2();
 			Vector2 tTextSize = Font.MeasureString(pText);
 			if (AlignX == TextAlign.Left)
-				pOrigin.X = 0;
+				tOrigin.X = 0;
 			else if (AlignX == TextAlign.Center)
-				pOrigin.X = (tTextSize.X - 1) / 2;
+				tOrigin.X = (tTextSize.X - 1) / 2;
 			else
-				pOrigin.X = tTextSize.X - 1;
+				tOrigin.X = tTextSize.X - 1;
 
 			if (AlignY == TextAlign.Top)
-				pOrigin.Y = 0;
+				tOrigin.Y = 0;
 			else if (AlignY == TextAlign.Center)
-				pOrigin.Y = (tTextSize.Y - 1) / 2;
+				tOrigin.Y = (tTextSize.Y - 1) / 2;
 			else
-				pOrigin.Y = tTextSize.Y - 1;
+				tOrigin.Y = tTextSize.Y - 1;
 
 			Surface.DrawString
 			(
@@ -214,10 +214,10 @@ namespace renvaRia.Graphics
 				new Vector2(DrawManager.X, DrawManager.Y),
 				Blend * Math.Min(Alpha, 1),
 				(float)(AngleHelper.Rad(pAngle) % MathHelper.TwoPi),
-				pOrigin,
+				tOrigin,
 				new Vector2(pScaleX, pScaleY),
 				SpriteEffect,
-				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
+				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
 			);
 			sDepthObjectCount++;
 		}
@@ -231,21 +231,21 @@ namespace renvaRia.Graphics
 			// The reference is resolved to text at draw time, so the current resource string is
 			// used.
 			String tString = GameBase.Resources.GetString(pReference);
-			Vector2 pOrigin = new Vector2();
+			Vector2 tOrigin = new Vector2();
 			Vector2 tTextSize = Font.MeasureString(tString);
 			if (AlignX == TextAlign.Left)
-				pOrigin.X = 0;
+				tOrigin.X = 0;
 			else if (AlignX == TextAlign.Center)
-				pOrigin.X = (tTextSize.X - 1) / 2;
+				tOrigin.X = (tTextSize.X - 1) / 2;
 			else
-				pOrigin.X = tTextSize.X - 1;
+				tOrigin.X = tTextSize.X - 1;
 
 			if (AlignY == TextAlign.Top)
-				pOrigin.Y = 0;
+				tOrigin.Y = 0;
 			else if (AlignY == TextAlign.Center)
-				pOrigin.Y = (tTextSize.Y - 1) / 2;
+				tOrigin.Y = (tTextSize.Y - 1) / 2;
 			else
-				pOrigin.Y = tTextSize.Y - 1;
+				tOrigin.Y = tTextSize.Y - 1;
 
 			Surface.DrawString
 			(
@@ -254,10 +254,10 @@ namespace renvaRia.Graphics
 				new Vector2(DrawManager.X, DrawManager.Y),
 				Blend * Math.Min(Alpha, 1),
 				(float)(AngleHelper.Rad(pAngle) % MathHelper.TwoPi),
-				pOrigin,
+				tOrigin,
 				new Vector2(pScaleX, pScaleY),
 				SpriteEffect,
-				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
+				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
 			);
 			sDepthObjectCount++;
 		}
@@ -279,7 +279,7 @@ namespace renvaRia.Graphics
 				Vector2.Zero,
 				Vector2.One,
 				SpriteEffect,
-				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
+				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
 			);
 			sDepthObjectCount++;
 		}
@@ -292,8 +292,8 @@ namespace renvaRia.Graphics
 
 			// The 1x1 pixel is stretched to the line length along X and to LineWidth along Y, then
 			// rotated to the direction.
-			float tLength = (float)Vector2Helper.Distance(pStart, pEnd);
-			float tAngle = (float)Vector2Helper.Direction(pStart, pEnd);
+			float tLength = Vector2Helper.Distance(pStart, pEnd);
+			float tAngle = Vector2Helper.Direction(pStart, pEnd);
 
 			Surface.Draw
 			(
@@ -305,7 +305,7 @@ namespace renvaRia.Graphics
 				sPixelOrigin,
 				new Vector2(tLength, LineWidth),
 				SpriteEffect,
-				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
+				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
 			);
 			sDepthObjectCount++;
 		}
@@ -334,7 +334,7 @@ namespace renvaRia.Graphics
 				pOrigin,
 				new Vector2(pRectangle.Width * pScaleX, pRectangle.Height * pScaleY),
 				SpriteEffect,
-				(float)MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / (float)sDepthDivisor), 0f, 1f)
+				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
 			);
 			sDepthObjectCount++;
 		}
@@ -356,13 +356,13 @@ namespace renvaRia.Graphics
 			Vector2 pointTR = new Vector2((pRectangle.Width - pOrigin.X) * pScaleX, -pOrigin.Y * pScaleY);
 			Vector2 pointBR = new Vector2((pRectangle.Width - pOrigin.X) * pScaleX, (pRectangle.Height - pOrigin.Y) * pScaleY);
 			Vector2 pointBL = new Vector2(-pOrigin.X * pScaleX, (pRectangle.Height - pOrigin.Y) * pScaleY);
-			Vector2 pRectStart = new Vector2(pRectangle.X, pRectangle.Y);
-			tVertices.Add(pRectStart + Vector2Helper.RotateRelative(pointTL, pAngle));
-			tVertices.Add(pRectStart + Vector2Helper.RotateRelative(pointTR, pAngle));
-			tVertices.Add(pRectStart + Vector2Helper.RotateRelative(pointBR, pAngle));
-			tVertices.Add(pRectStart + Vector2Helper.RotateRelative(pointBL, pAngle));
+			Vector2 tRectStart = new Vector2(pRectangle.X, pRectangle.Y);
+			tVertices.Add(tRectStart + Vector2Helper.RotateRelative(pointTL, pAngle));
+			tVertices.Add(tRectStart + Vector2Helper.RotateRelative(pointTR, pAngle));
+			tVertices.Add(tRectStart + Vector2Helper.RotateRelative(pointBR, pAngle));
+			tVertices.Add(tRectStart + Vector2Helper.RotateRelative(pointBL, pAngle));
 			// The first corner is added again so the line strip closes the outline.
-			tVertices.Add(pRectStart + Vector2Helper.RotateRelative(pointTL, pAngle));
+			tVertices.Add(tRectStart + Vector2Helper.RotateRelative(pointTL, pAngle));
 			DrawPolygon(tVertices.ToArray(), PolygonMode.LineStrip);
 		}
 		public static void DrawRectangleOutline(int pWidth, int pHeight, Vector2 pOrigin, float pScaleX = 1, float pScaleY = 1, float pAngle = 0)
@@ -379,13 +379,13 @@ namespace renvaRia.Graphics
 
 			//choose the shortest side and fill the
 			//triangle by drawing lines from the opposite point
-			float tLengthAB = (float)Vector2Helper.Distance(pPointA, pPointB);
-			float tLengthBC = (float)Vector2Helper.Distance(pPointB, pPointC);
-			float tLengthCA = (float)Vector2Helper.Distance(pPointC, pPointA);
+			float tLengthAB = Vector2Helper.Distance(pPointA, pPointB);
+			float tLengthBC = Vector2Helper.Distance(pPointB, pPointC);
+			float tLengthCA = Vector2Helper.Distance(pPointC, pPointA);
 
 			// Sweeping across the shortest side needs the fewest lines. An edge shorter than 1 is
 			// only swept at 0, so dividing by at least 1 keeps an edge of zero length from 0/0.
-			float tShortest = (float)Math.Min(Math.Min(tLengthAB, tLengthBC), tLengthCA);
+			float tShortest = Math.Min(Math.Min(tLengthAB, tLengthBC), tLengthCA);
 			float tLoop = 0;
 			// Step of 1 gives about one line per pixel of the shortest side; larger steps draw
 			// fewer lines and may leave gaps.
@@ -423,29 +423,26 @@ namespace renvaRia.Graphics
 		{
 			// Radii use width minus one so the ellipse fits inside the rectangle's pixel span; a
 			// 33-wide rectangle gives radius 16.
-			Vector2 pRadii = new Vector2(pRectangle.Width - 1, pRectangle.Height - 1) * 0.5f;
-			Vector2 pPoint = new Vector2(pRectangle.X + pRadii.X, pRectangle.Y + pRadii.Y);
-			DrawEllipse(pPoint, pRadii.X, pRadii.Y, pAngleStart, pAngleEnd, pQuality);
+			Vector2 tRadii = new Vector2(pRectangle.Width - 1, pRectangle.Height - 1) * 0.5f;
+			Vector2 tPoint = new Vector2(pRectangle.X + tRadii.X, pRectangle.Y + tRadii.Y);
+			DrawEllipse(tPoint, tRadii.X, tRadii.Y, pAngleStart, pAngleEnd, pQuality);
 		}
 		public static void DrawEllipse(Vector2 pPoint, float pRadiusX, float pRadiusY, float pAngleStart = 0f, float pAngleEnd = 360f, int pQuality = 32)
 		{
-			Vector2 pRadii = new Vector2(pRadiusX, pRadiusY);
-			Vector2 pCenter = pPoint;
-
 			StartPolygon(PolygonMode.TriangleFan);
 
-			AddVertex(pCenter);
+			AddVertex(pPoint);
 
 			float tAngle;
 			// pQuality + 1 rim points so the last point reaches pAngleEnd; with the centre first,
 			// a full sweep becomes pQuality fan triangles.
 			for (int i = 0; i <= pQuality; i++)
 			{
-				tAngle = (float)MathHelper.Lerp(pAngleStart, pAngleEnd, (float)i / (float)pQuality);
+				tAngle = MathHelper.Lerp(pAngleStart, pAngleEnd, (float)i / pQuality);
 				AddVertex
 				(
-					(int)(pCenter.X + Math.Cos(AngleHelper.Rad(tAngle)) * pRadii.X),
-					(int)(pCenter.Y + Math.Sin(AngleHelper.Rad(tAngle)) * pRadii.Y)
+					(int)(pPoint.X + Math.Cos(AngleHelper.Rad(tAngle)) * pRadiusX),
+					(int)(pPoint.Y + Math.Sin(AngleHelper.Rad(tAngle)) * pRadiusY)
 				);
 			}
 
@@ -453,15 +450,12 @@ namespace renvaRia.Graphics
 		}
 		public static void DrawEllipseOutline(Rectangle pRectangle, float pAngleStart = 0f, float pAngleEnd = 360f, int pQuality = 32)
 		{
-			Vector2 pRadii = new Vector2(pRectangle.Width - 1, pRectangle.Height - 1) * 0.5f;
-			Vector2 pPoint = new Vector2(pRectangle.X + pRadii.X, pRectangle.Y + pRadii.Y);
-			DrawEllipseOutline(pPoint, pRadii.X, pRadii.Y, pAngleStart, pAngleEnd, pQuality);
+			Vector2 tRadii = new Vector2(pRectangle.Width - 1, pRectangle.Height - 1) * 0.5f;
+			Vector2 tPoint = new Vector2(pRectangle.X + tRadii.X, pRectangle.Y + tRadii.Y);
+			DrawEllipseOutline(tPoint, tRadii.X, tRadii.Y, pAngleStart, pAngleEnd, pQuality);
 		}
 		public static void DrawEllipseOutline(Vector2 pCenter, float pRadiusX, float pRadiusY, float pAngleStart = 0f, float pAngleEnd = 360f, int pQuality = 32)
 		{
-			Vector2 pRadii = new Vector2(pRadiusX, pRadiusY);
-			Vector2 pPoint = pCenter;
-
 			StartPolygon(PolygonMode.LineStrip);
 
 			float tAngle;
@@ -469,18 +463,18 @@ namespace renvaRia.Graphics
 			// both radii appear.
 			bool tIncomplete = Math.Abs(pAngleEnd - pAngleStart) < 360f;
 			if (tIncomplete)
-				AddVertex(pPoint);
+				AddVertex(pCenter);
 			for (int i = 0; i <= pQuality; i++)
 			{
-				tAngle = (float)MathHelper.Lerp(pAngleStart, pAngleEnd, (float)i / (float)pQuality);
+				tAngle = MathHelper.Lerp(pAngleStart, pAngleEnd, (float)i / pQuality);
 				AddVertex
 				(
-					(int)(pPoint.X + Math.Cos(AngleHelper.Rad(tAngle)) * pRadii.X),
-					(int)(pPoint.Y + Math.Sin(AngleHelper.Rad(tAngle)) * pRadii.Y)
+					(int)(pCenter.X + Math.Cos(AngleHelper.Rad(tAngle)) * pRadiusX),
+					(int)(pCenter.Y + Math.Sin(AngleHelper.Rad(tAngle)) * pRadiusY)
 				);
 			}
 			if (tIncomplete)
-				AddVertex(pPoint);
+				AddVertex(pCenter);
 
 			EndPolygon();
 		}

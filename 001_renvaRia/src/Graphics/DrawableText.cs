@@ -102,7 +102,7 @@ namespace renvaRia.Graphics
 				mOrigin,
 				tScale,
 				mSpriteEffect,
-				(float)MathHelper.Clamp(pBaseDepth - mDepth / pLayerDivision, 0, 1)
+				MathHelper.Clamp(pBaseDepth - mDepth / pLayerDivision, 0, 1)
 			);
 		}
 

@@ -32,9 +32,9 @@ namespace renvaRia.Graphics
 		public void SetType( ParticleType pType )
 		{
 			mType = pType;
-			mScale = (float)RandomHelper.Random( Type.ScaleModifier.X, Type.ScaleModifier.Y );
-			mAngle = (float)RandomHelper.Random( Type.AngleModifier.X, Type.AngleModifier.Y );
-			mAlpha = (float)RandomHelper.Random( Type.AlphaModifier.X, Type.AlphaModifier.Y );
+			mScale = RandomHelper.Random( Type.ScaleModifier.X, Type.ScaleModifier.Y );
+			mAngle = RandomHelper.Random( Type.AngleModifier.X, Type.AngleModifier.Y );
+			mAlpha = RandomHelper.Random( Type.AlphaModifier.X, Type.AlphaModifier.Y );
 			// Life.Y + 1 lets the maximum life itself be drawn, e.g. Life (15, 20) gives 15 to 20
 			// updates.
 			mLifeMax = (uint)RandomHelper.Random( Type.Life.X, Type.Life.Y + 1 );
@@ -63,7 +63,7 @@ namespace renvaRia.Graphics
 
 			// Speed and direction are drawn separately and turned into a vector, with direction in
 			// the same units as SetDirection's 0 to 360 range.
-			Velocity = Vector2Helper.Create( (float)RandomHelper.Random( Type.Speed.X, Type.Speed.Y ), (float)RandomHelper.Random( Type.Direction.X, Type.Direction.Y ) );
+			Velocity = Vector2Helper.Create( RandomHelper.Random( Type.Speed.X, Type.Speed.Y ), RandomHelper.Random( Type.Direction.X, Type.Direction.Y ) );
 		}
 
 		public void Update( ParticleSystem pSystem )
@@ -160,22 +160,22 @@ namespace renvaRia.Graphics
 		#region Properties
 		public float ScaleX
 		{
-			get { return (float)( MathHelper.Lerp( Type.ScaleX.X, Type.ScaleX.Y, Life ) * mScale * MathHelper.Lerp( Type.Size.X, Type.Size.Y, Life ) ); }
+			get { return MathHelper.Lerp( Type.ScaleX.X, Type.ScaleX.Y, Life ) * mScale * MathHelper.Lerp( Type.Size.X, Type.Size.Y, Life ); }
 		}
 
 		public float ScaleY
 		{
-			get { return (float)( MathHelper.Lerp( Type.ScaleY.X, Type.ScaleY.Y, Life ) * mScale * MathHelper.Lerp( Type.Size.X, Type.Size.Y, Life ) ); }
+			get { return MathHelper.Lerp( Type.ScaleY.X, Type.ScaleY.Y, Life ) * mScale * MathHelper.Lerp( Type.Size.X, Type.Size.Y, Life ); }
 		}
 
 		public float Angle
 		{
-			get { return (float)( MathHelper.Lerp( Type.Angle.X, Type.Angle.Y, Life ) + mAngle ); }
+			get { return MathHelper.Lerp( Type.Angle.X, Type.Angle.Y, Life ) + mAngle; }
 		}
 
 		public float Alpha
 		{
-			get { return (float)MathHelper.Clamp( MathHelper.Lerp( Type.Alpha.X, Type.Alpha.Y, Life ) * mAlpha, 0f, 1f ); }
+			get { return MathHelper.Clamp( MathHelper.Lerp( Type.Alpha.X, Type.Alpha.Y, Life ) * mAlpha, 0f, 1f ); }
 		}
 
 		public Color Blend
@@ -187,7 +187,7 @@ namespace renvaRia.Graphics
 					// Life spreads over Blend.Length - 1 segments; with 3 colours and Life 0.75
 					// that gives 1.5, halfway from colour 1 to colour 2.
 					float lBlendTime = Life * ( Type.Blend.Length - 1 );
-					int lBlendIndex = (int)MathHelper.Clamp( (int)lBlendTime, 0, Type.Blend.Length - 1 );
+					int lBlendIndex = MathHelper.Clamp( (int)lBlendTime, 0, Type.Blend.Length - 1 );
 					float lBlendLerp = lBlendTime - (int)lBlendTime;
 					Color lColorA = Type.Blend[lBlendIndex];
 					// At Life 1 the index is the last colour, so reading index + 1 expects the
@@ -246,7 +246,7 @@ namespace renvaRia.Graphics
 		{
 			// mLifeMax is always at least 1, set in the constructor and by the +1 in SetType, so
 			// this never divides by zero.
-			get { return (float)mLife / (float)mLifeMax; }
+			get { return (float)mLife / mLifeMax; }
 		}
 	}
 }

@@ -119,7 +119,7 @@ namespace renvaRia.Graphics
 			{
 				// Distance from the centre grows linearly with the random value, so points cluster
 				// towards the centre instead of spreading evenly.
-				lPositionOffset = Vector2Helper.Create( (float)RandomHelper.RandomDouble * pRadius, (float)RandomHelper.Random( 0, 360 ) );
+				lPositionOffset = Vector2Helper.Create( (float)RandomHelper.RandomDouble * pRadius, RandomHelper.Random( 0, 360 ) );
 				AddParticle( pX + lPositionOffset.X, pY + lPositionOffset.Y, pType, 1 );
 			}
 		}
