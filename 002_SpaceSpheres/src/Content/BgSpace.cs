@@ -28,7 +28,7 @@ namespace SpaceSpheres.Content
             lStars.Alpha = this.mScaleFactor;
             // Each layer starts on a random frame of the sheet, so stacked layers do not show the
             // same pattern.
-            lStars.Frame = (float)RandomHelper.IRandom(0, lStars.Image.Frames - 1);
+            lStars.Frame = RandomHelper.IRandom(0, lStars.Image.Frames - 1);
             VelocityX = -this.mScaleFactor;
             // The vertical drift is 0.15 times the factor, with a random sign. For example, a
             // factor of 1.0 gives 0.15 up or down.

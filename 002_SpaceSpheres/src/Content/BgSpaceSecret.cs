@@ -25,7 +25,7 @@ namespace SpaceSpheres.Content
             lStars.ScaleX = this.mScaleFactor * 3f;
             lStars.ScaleY = lStars.ScaleX;
             lStars.Alpha = this.mScaleFactor;
-            lStars.Frame = (float)RandomHelper.IRandom(0, lStars.Image.Frames - 1);
+            lStars.Frame = RandomHelper.IRandom(0, lStars.Image.Frames - 1);
             // These assignments replace the velocity that the base constructor set.
             VelocityX = -this.mScaleFactor;
             float velocity = this.mScaleFactor * 0.15f;

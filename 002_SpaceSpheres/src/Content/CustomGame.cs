@@ -167,7 +167,6 @@ namespace SpaceSpheres.Content
         /// </summary>
         public static void DebugUpdate()
         {
-            Scene stage = GameBase.Stage;
             GameBase gameBase = GameBase.Instance;
 
             if (!Global.DeveloperMode)
@@ -175,8 +174,6 @@ namespace SpaceSpheres.Content
 
             //global input
             InputManager input = gameBase.DevInput;
-            // Index 7 must match the index given to ParticleSystem.Create in CreateStage.
-            ParticleSystem particleSystem = stage.Find<ParticleSystem>(7);
 
             if (input.GetState(Keys.R, InputType.Pressed))
             {
@@ -189,8 +186,6 @@ namespace SpaceSpheres.Content
         public static void CreateStage()
         {
             Scene stage = GameBase.Stage;
-            // This ratio is taken from the size before it is overwritten below.
-            float ratio = (float)GameBase.Height / GameBase.Width;
             GameBase.Width = 800;
             GameBase.Height = 480;
             GameBase.Fullscreen = false;
@@ -205,9 +200,9 @@ namespace SpaceSpheres.Content
             GameBase.Sound.ListenerDistance = 240;
 
             //create the particle system (do not change its index)
-            ParticleSystem particleSystem = ParticleSystem.Create(stage, 7, 1500, BlendState.AlphaBlend);
+            ParticleSystem.Create(stage, 7, 1500, BlendState.AlphaBlend);
 
-            MainMenu mainMenu = MainMenu.Create(stage, MenuPage.MainPage, -1);
+            MainMenu.Create(stage, MenuPage.MainPage, -1);
 
             CreateBgSpace();
         }

@@ -30,7 +30,7 @@ namespace SpaceSpheres.Content
             tProcess.mGravityAcceleration = pStrength;
             tProcess.mGravityRadius = pRadius;
 
-            tProcess.mInitializeMasks();
+            tProcess.fInitializeMasks();
 
             return tProcess;
         }
@@ -39,7 +39,7 @@ namespace SpaceSpheres.Content
         /// Mask 0 is the centred field; masks 1-8 are screen-offset copies that
         /// fCheckCollisionChildren toggles.
         /// </summary>
-        void mInitializeMasks()
+        void fInitializeMasks()
         {
             CollisionMaskCircle tMaskCircle = new CollisionMaskCircle(this.mGravityRadius);
             AddCollide(tMaskCircle);

@@ -27,8 +27,7 @@ namespace SpaceSpheres.Content
         }
         public static PlanetManager Create(Scene pScene)
         {
-            PlanetManager newPlanetManager = Entity.fCreate<PlanetManager>(pScene, 7);
-            return newPlanetManager;
+            return Entity.fCreate<PlanetManager>(pScene, 7);
         }
         public Boolean Highlighted(Planet pPlanet)
         {

@@ -120,7 +120,7 @@ namespace SpaceSpheres.Content
                 mSoundGravity.Pitch = MathHelper.Clamp(mGravityMultiplier - 2, -1, 1);
                 // Speed is clamped to 0..8, so engine volume runs 0..1.6 and pitch -0.5..1.1.
                 mSoundEngine.Volume = Speed / 5.0f;
-                mSoundEngine.Pitch = mSoundEngine.Volume - 0.5f; ;
+                mSoundEngine.Pitch = mSoundEngine.Volume - 0.5f;
             }
             // Second check catches collisions raised during this update; the return value is not
             // needed as nothing follows.

@@ -118,8 +118,7 @@ namespace SpaceSpheres.Shaders
 
             // Runs Cycles wave cycles over TimeMax frames; with 5 cycles over 60 frames, frame 30
             // gives 2.5.
-            float a = (float)mTime / (TimeMax) * Cycles;
-            mCycleParam.SetValue(a);
+            mCycleParam.SetValue((float)mTime / (TimeMax) * Cycles);
             mWaveParam.SetValue(WaveLength);
             // A sine envelope makes distortion 0 at the start, full at the halfway point and 0
             // again at TimeMax.
