@@ -20,7 +20,7 @@ namespace SpaceSpheres.Content
             // The factor lies in 0.5 to 1.2. The sprite scale becomes 0.75 to 1.8, the alpha
             // equals the factor, and the leftward speed equals the factor.
             this.mScaleFactor = RandomHelper.Random(0.5f, 1.2f);
-            DrawableSpriteRepeat lStars = new DrawableSpriteRepeat(GameBase.Resources.GetSpriteSheet(2).Find("stars"), Vector2.Zero);
+            DrawableSpriteRepeat lStars = new DrawableSpriteRepeat(GameBase.Resources.GetSpriteSheet((int)ContentSpriteSheets.sprObjects).Find("stars"), Vector2.Zero);
             lStars.RepeatX = true;
             lStars.RepeatY = true;
             lStars.ScaleX = this.mScaleFactor * 1.5f;

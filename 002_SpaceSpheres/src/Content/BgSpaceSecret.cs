@@ -17,7 +17,7 @@ namespace SpaceSpheres.Content
             // This overwrites the factor that the base constructor picked. The range 0.4 to 0.6
             // keeps this layer dim and slow.
             this.mScaleFactor = RandomHelper.Random(0.4f, 0.6f);
-            DrawableSpriteRepeat lStars = new DrawableSpriteRepeat(GameBase.Resources.GetSpriteSheet(2).Find("starsSecret"), Vector2.Zero);
+            DrawableSpriteRepeat lStars = new DrawableSpriteRepeat(GameBase.Resources.GetSpriteSheet((int)ContentSpriteSheets.sprObjects).Find("starsSecret"), Vector2.Zero);
             lStars.RepeatX = true;
             lStars.RepeatY = true;
             // The multiplier of 3 gives a scale of 1.2 to 1.8, so the larger texture stays in the

@@ -66,14 +66,14 @@ namespace SpaceSpheres.Content
 
         public LevelManager()
         {
-            mStringReady = new StringReference(0, 1, 0);
-            mStringAim = new StringReference(0, 1, 1);
-            mStringGoSurvive = new StringReference(0, 1, 2);
-            mStringGoTarget = new StringReference(0, 1, 3);
+            mStringReady = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.Messages, 0);
+            mStringAim = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.Messages, 1);
+            mStringGoSurvive = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.Messages, 2);
+            mStringGoTarget = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.Messages, 3);
 
-            mStringFailure = new StringReference(0, 1, 4);
-            mStringSuccess = new StringReference(0, 1, 5);
-            GameBase.Music.SetPlaylist(3, 2, 0, 1);
+            mStringFailure = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.Messages, 4);
+            mStringSuccess = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.Messages, 5);
+            GameBase.Music.SetPlaylist((int)ContentSounds.bgmBacktrackin, (int)ContentSounds.bgmStrawberry, (int)ContentSounds.bgmDoesntMatterWhat, (int)ContentSounds.bgmKickflip);
 
             CustomGame.CreateBgSpace();
         }
@@ -249,7 +249,7 @@ namespace SpaceSpheres.Content
                                 CustomGame.HighScoreSurvival = mScore;
                                 CustomGame.WriteSave();
                                 mHighScore = true;
-                                GameBase.Sound.PlaySoundOrphaned(102, 1, 0, 0);
+                                GameBase.Sound.PlaySoundOrphaned((int)ContentSounds.sfxMenuWarn, 1, 0, 0);
                             }
                         }
                         else if (mLevelMode == LevelMode.WhiteHole)
@@ -259,7 +259,7 @@ namespace SpaceSpheres.Content
                                 CustomGame.HighScoreAlternate = mScore;
                                 CustomGame.WriteSave();
                                 mHighScore = true;
-                                GameBase.Sound.PlaySoundOrphaned(102, 1, 0, 0);
+                                GameBase.Sound.PlaySoundOrphaned((int)ContentSounds.sfxMenuWarn, 1, 0, 0);
                             }
                         }
                         if (mHighScore)
@@ -269,7 +269,7 @@ namespace SpaceSpheres.Content
                     {
                         if (mHighScore)
                         {
-                            GameBase.Sound.PlaySoundOrphaned(102, 1, 0, 0);
+                            GameBase.Sound.PlaySoundOrphaned((int)ContentSounds.sfxMenuWarn, 1, 0, 0);
                         }
                     }
                     else if (mTimer == 0)
@@ -325,7 +325,7 @@ namespace SpaceSpheres.Content
             DrawManager.DepthDivisor *= 25;
             DrawManager.Blend = mHighScore ? Color.Yellow : Color.Tomato;
             DrawManager.Alpha = 1.0f;
-            DrawManager.Font = GameBase.Instance.ResourceManager.GetSpriteFont(10);
+            DrawManager.Font = GameBase.Instance.ResourceManager.GetSpriteFont((int)ContentSpriteFonts.fntTitle);
 
             DrawManager.AlignX = TextAlign.Center;
             DrawManager.AlignY = TextAlign.Center;
@@ -333,7 +333,7 @@ namespace SpaceSpheres.Content
             DrawManager.X = GameBase.Width / 2;
             DrawManager.Y = 40;
             DrawManager.DrawText(String.Format("{0}", mScore/60), 1 + (mHighScore ? 0.2f : 0), 1 + (mHighScore ? 0.2f : 0), RandomHelper.Random(-4, 4));
-            DrawManager.StoredSprite = GameBase.Resources.GetSprite(2, "highScoreCrown");
+            DrawManager.StoredSprite = GameBase.Resources.GetSprite((int)ContentSpriteSheets.sprObjects, "highScoreCrown");
             // The crowns appear once the score reaches the stored record, drawn 80 pixels to each
             // side of the score. The X position is put back to its starting value afterwards.
             if (mScore >= ((mLevelMode == LevelMode.Survival) ? CustomGame.HighScoreSurvival : CustomGame.HighScoreAlternate)&& mScore > 0)
@@ -364,7 +364,7 @@ namespace SpaceSpheres.Content
                     lPosition = lMeteors[i].Position + Vector2Helper.Create(38f, mMeteorDirections[lMeteors[i]]);
                     DrawManager.X = (Int32)lPosition.X;
                     DrawManager.Y = (Int32)lPosition.Y;
-                    DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet(2);
+                    DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet((int)ContentSpriteSheets.sprObjects);
                     DrawManager.StoredSprite = DrawManager.StoredSheet.Find("aimArrows");
                     DrawManager.DrawSprite(DrawManager.StoredSprite, 0, new Vector2(0, (DrawManager.StoredSprite.Height - 1) / 2), 1, 1, mMeteorDirections[lMeteors[i]]);
                 }
@@ -374,7 +374,7 @@ namespace SpaceSpheres.Content
                 lPosition = lPlayer.Position + Vector2Helper.Create(24f, mPlayerDirection);
                 DrawManager.X = (Int32)lPosition.X;
                 DrawManager.Y = (Int32)lPosition.Y;
-                DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet(2);
+                DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet((int)ContentSpriteSheets.sprObjects);
                 DrawManager.StoredSprite = DrawManager.StoredSheet.Find("aimArrows");
                 DrawManager.DrawSprite(DrawManager.StoredSprite, 1, new Vector2(0, (DrawManager.StoredSprite.Height - 1) / 2), 1, 1, mPlayerDirection);
             }
@@ -395,15 +395,15 @@ namespace SpaceSpheres.Content
                     DrawManager.Y = GameBase.Height - 50;
                     DrawManager.X -= 80;
                     DrawManager.AlignY = TextAlign.End;
-                    DrawManager.Font = GameBase.Resources.GetSpriteFont(0);
-                    DrawManager.DrawText(GameBase.Resources.GetString(0,50,6));
+                    DrawManager.Font = GameBase.Resources.GetSpriteFont((int)ContentSpriteFonts.fntHud);
+                    DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 6));
                     DrawManager.Y += 20;
-                    DrawManager.DrawText(GameBase.Resources.GetString(0,50,8));
+                    DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 8));
                     DrawManager.X += 160;
                     DrawManager.Y -= 20;
-                    DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 9));
+                    DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 9));
                     DrawManager.Y += 20;
-                    DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 11));
+                    DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 11));
                     break;
                 case LevelState.Go:
                     DrawManager.Blend = Color.Gold;
@@ -425,10 +425,10 @@ namespace SpaceSpheres.Content
                 DrawManager.Y = GameBase.Height - 50;
                 DrawManager.X = GameBase.Width - 160;
                 DrawManager.AlignY = TextAlign.End;
-                DrawManager.Font = GameBase.Resources.GetSpriteFont(0);
-                DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 12));
+                DrawManager.Font = GameBase.Resources.GetSpriteFont((int)ContentSpriteFonts.fntHud);
+                DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 12));
                 DrawManager.Y += 20;
-                DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 14));
+                DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 14));
             }
         }
     }

@@ -94,12 +94,12 @@ namespace SpaceSpheres.Content
         protected bool mMouseMode = false;
         public MainMenu()
         {
-            this.mStringOn = new StringReference(0, 10, 0);
-            this.mStringOff = new StringReference(0, 10, 1);
-            this.mStringTitle = new StringReference(0, 5, 0);
+            this.mStringOn = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 0);
+            this.mStringOff = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 1);
+            this.mStringTitle = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.Title, 0);
             this.mOptions = new MenuOption[6];
             // Build the background star layers once, when the menu is created.
-            GameBase.Music.SetPlaylist(3, 2, 0, 1);
+            GameBase.Music.SetPlaylist((int)ContentSounds.bgmBacktrackin, (int)ContentSounds.bgmStrawberry, (int)ContentSounds.bgmDoesntMatterWhat, (int)ContentSounds.bgmKickflip);
 
             CustomGame.CreateBgSpace();
         }
@@ -131,7 +131,7 @@ namespace SpaceSpheres.Content
                 case MenuPage.MainPage:
                     for (int i = 0; i < 6; i++)
                     {
-                        this.mOptions[i].SetText(0, 11, i);
+                        this.mOptions[i].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuMain, i);
                         this.mOptions[i].SetOption();
                         this.mOptions[i].SetLabels(true);
                     }
@@ -140,14 +140,14 @@ namespace SpaceSpheres.Content
                     // Only rows 0 to 4 take text from list 12. Row 5 becomes the back entry below.
                     for (int i = 0; i < 5; i++)
                     {
-                        this.mOptions[i].SetText(0, 12, i);
+                        this.mOptions[i].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuOptions, i);
                         this.mOptions[i].SetLabels(true);
                         this.mOptions[i].SetOption();
                     }
                     // Sound and music show an On or Off value, read from the saved settings.
                     this.mOptions[2].SetOption(OptionType.OnOff, CustomGame.SoundEnabled);
                     this.mOptions[3].SetOption(OptionType.OnOff, CustomGame.MusicEnabled);
-                    this.mOptions[5].SetText(0, 10, 4);
+                    this.mOptions[5].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 4);
                     this.mOptions[5].SetLabels(true);
                     this.mOptions[5].SetOption();
                     break;
@@ -157,28 +157,28 @@ namespace SpaceSpheres.Content
                     {
                         this.mOptions[i].SetLabels(false);
                     }
-                    this.mOptions[5].SetText(0, 10, 4);
+                    this.mOptions[5].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 4);
                     this.mOptions[5].SetLabels(true);
                     this.mOptions[5].SetOption();
                     break;
                 case MenuPage.OptionsLanguage:
                     for (int i = 0; i < 4; i++)
                     {
-                        this.mOptions[i].SetText(0, 13, i);
+                        this.mOptions[i].SetText((int)ContentStrings.strText, (int)ContentSubStrings.Languages, i);
                         // The language already in use is inactive, so it shows grey and cannot be
                         // picked again.
                         this.mOptions[i].SetLabels(true, CustomGame.CurrentLanguage != (Language)i);
                         this.mOptions[i].SetOption();
                     }
                     this.mOptions[4].SetLabels(false);
-                    this.mOptions[5].SetText(0, 10, 4);
+                    this.mOptions[5].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 4);
                     this.mOptions[5].SetLabels(true);
                     this.mOptions[5].SetOption();
                     break;
                 case MenuPage.Bonus:
                     for (int i = 0; i < 1; i++)
                     {
-                        this.mOptions[i].SetText(0, 20, i);
+                        this.mOptions[i].SetText((int)ContentStrings.strText, (int)ContentSubStrings.Bonuses, i);
                         this.mOptions[i].SetLabels(true);
                         this.mOptions[i].SetOption();
                     }
@@ -186,29 +186,29 @@ namespace SpaceSpheres.Content
                     {
                         this.mOptions[i].SetLabels(false);
                     }
-                    this.mOptions[5].SetText(0, 10, 4);
+                    this.mOptions[5].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 4);
                     this.mOptions[5].SetLabels(true);
                     this.mOptions[5].SetOption();
                     break;
                 case MenuPage.MusicPlayer:
                     for (int i = 0; i < 4; i++) 
                     {
-                        this.mOptions[i].SetText(0, 21, i);
+                        this.mOptions[i].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MusicNames, i);
                         this.mOptions[i].SetLabels(true);
                         this.mOptions[i].SetOption();
                     }
                     this.mOptions[4].SetLabels(false);
-                    this.mOptions[5].SetText(0, 10, 4);
+                    this.mOptions[5].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 4);
                     this.mOptions[5].SetLabels(true);
                     this.mOptions[5].SetOption();
                     break;
                 case MenuPage.ConfirmOptionsClearHighScore:
-                    this.mOptions[0].SetText(0, 12, 0);
+                    this.mOptions[0].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuOptions, 0);
                     // The prompt and question rows are labels. Only rows 4 and 5 can be chosen.
                     this.mOptions[0].SetLabels(true, false, true);
                     this.mOptions[0].SetOption();
 
-                    this.mOptions[1].SetText(0, 10, 5);
+                    this.mOptions[1].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 5);
                     this.mOptions[1].SetLabels(true, false, true);
                     this.mOptions[1].SetOption();
 
@@ -216,21 +216,21 @@ namespace SpaceSpheres.Content
 
                     this.mOptions[3].SetLabels(false);
 
-                    this.mOptions[4].SetText(0, 10, 2);
+                    this.mOptions[4].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 2);
                     this.mOptions[4].SetLabels(true);
                     this.mOptions[4].SetOption();
 
-                    this.mOptions[5].SetText(0, 10, 3);
+                    this.mOptions[5].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 3);
                     this.mOptions[5].SetLabels(true);
                     this.mOptions[5].SetOption();
 
                     break;
                 case MenuPage.ConfirmQuit:
-                    this.mOptions[0].SetText(0, 11, 5);
+                    this.mOptions[0].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuMain, 5);
                     this.mOptions[0].SetLabels(true, false, true);
                     this.mOptions[0].SetOption();
 
-                    this.mOptions[1].SetText(0, 10, 5);
+                    this.mOptions[1].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 5);
                     this.mOptions[1].SetLabels(true, false, true);
                     this.mOptions[1].SetOption();
 
@@ -238,11 +238,11 @@ namespace SpaceSpheres.Content
 
                     this.mOptions[3].SetLabels(false);
 
-                    this.mOptions[4].SetText(0, 10, 2);
+                    this.mOptions[4].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 2);
                     this.mOptions[4].SetLabels(true);
                     this.mOptions[4].SetOption();
 
-                    this.mOptions[5].SetText(0, 10, 3);
+                    this.mOptions[5].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 3);
                     this.mOptions[5].SetLabels(true);
                     this.mOptions[5].SetOption();
                     break;
@@ -251,11 +251,11 @@ namespace SpaceSpheres.Content
         }
         protected void fSoundSelection()
         {
-            GameBase.Sound.PlaySoundOrphaned(101, 1f, 0f, RandomHelper.Random(-0.1f, 0.1f));
+            GameBase.Sound.PlaySoundOrphaned((int)ContentSounds.sfxMenuClick, 1f, 0f, RandomHelper.Random(-0.1f, 0.1f));
         }
         protected void fSoundWarning()
         {
-            GameBase.Sound.PlaySoundOrphaned(102, 1f, 0f, RandomHelper.Random(-0.1f, 0.1f));
+            GameBase.Sound.PlaySoundOrphaned((int)ContentSounds.sfxMenuWarn, 1f, 0f, RandomHelper.Random(-0.1f, 0.1f));
         }
         /// <summary>
         /// Acts on a confirmed row of the current page. Rows not handled on a page do nothing.
@@ -399,22 +399,22 @@ namespace SpaceSpheres.Content
                     if (pSelection == 0)
                     {
                         this.fSoundSelection();
-                        GameBase.Music.SetPlaylist(1);
+                        GameBase.Music.SetPlaylist((int)ContentSounds.bgmKickflip);
                     }
                     else if (pSelection == 1)
                     {
                         this.fSoundSelection();
-                        GameBase.Music.SetPlaylist(0);
+                        GameBase.Music.SetPlaylist((int)ContentSounds.bgmDoesntMatterWhat);
                     }
                     else if (pSelection == 2)
                     {
                         this.fSoundSelection();
-                        GameBase.Music.SetPlaylist(3);
+                        GameBase.Music.SetPlaylist((int)ContentSounds.bgmBacktrackin);
                     }
                     else if (pSelection == 3)
                     {
                         this.fSoundSelection();
-                        GameBase.Music.SetPlaylist(2);
+                        GameBase.Music.SetPlaylist((int)ContentSounds.bgmStrawberry);
                     }
                     else if (pSelection == 5)
                     {
@@ -592,7 +592,7 @@ namespace SpaceSpheres.Content
                     {
                         // The hit box starts at X 20 and is one pixel taller than the drawn bar of
                         // 18. Only hovering picks the row; a click is needed to confirm it.
-                        if (lCanToggleSelection && Vector2Helper.InRectangle(GameBase.Stage.MousePositionWorld, new Rectangle(20, cLineY + (20 * i), cLineWidth, cLineHeight - 1)))
+                        if (lCanToggleSelection && Vector2Helper.InRectangle(GameBase.Stage.MousePositionWorld, new Rectangle(cLineX, cLineY + (cLineHeight * i), cLineWidth, cLineHeight - 1)))
                         {
                             lSelectionEvaluationRequested = true;
                             this.mCurrentSelection = i;
@@ -622,14 +622,14 @@ namespace SpaceSpheres.Content
             DrawManager.DepthDivisor = (int)pLayerDivision * 500;
             DrawManager.AlignX = TextAlign.Center;
             DrawManager.AlignY = TextAlign.Top;
-            DrawManager.Font = GameBase.Resources.GetSpriteFont(10);
+            DrawManager.Font = GameBase.Resources.GetSpriteFont((int)ContentSpriteFonts.fntTitle);
             DrawManager.Alpha = 1f;
             DrawManager.Blend = Color.Yellow;
             DrawManager.X = GameBase.Width/2;
             DrawManager.Y = 32;
             DrawManager.DrawText(this.mStringTitle);
-            DrawManager.Font = GameBase.Resources.GetSpriteFont(0);
-            DrawManager.X = 20;
+            DrawManager.Font = GameBase.Resources.GetSpriteFont((int)ContentSpriteFonts.fntHud);
+            DrawManager.X = cLineX;
             DrawManager.Y = cLineY;
             DrawManager.AlignX = TextAlign.Low;
             DrawManager.AlignY = TextAlign.Top;
@@ -675,7 +675,7 @@ namespace SpaceSpheres.Content
                 DrawManager.Y = 80 + (int)(this.mCreditsAlpha * 15);
                 DrawManager.Blend = Color.White;
                 DrawManager.Alpha = this.mCreditsAlpha;
-                List<string> lCredits = GameBase.Resources.GetStringList(0, 6);
+                List<string> lCredits = GameBase.Resources.GetStringList((int)ContentStrings.strText, (int)ContentSubStrings.Credits);
                 DrawManager.AlignX = TextAlign.Center;
                 DrawManager.AlignY = TextAlign.Top;
                 for (int i = 0; i < lCredits.Count; i++)
@@ -690,7 +690,7 @@ namespace SpaceSpheres.Content
                 DrawManager.Y = 80 + (int)(this.mHelpAlpha * 15);
                 DrawManager.Blend = Color.White;
                 DrawManager.Alpha = this.mHelpAlpha;
-                List<string> lHelp = GameBase.Resources.GetStringList(0, 100);
+                List<string> lHelp = GameBase.Resources.GetStringList((int)ContentStrings.strText, (int)ContentSubStrings.Help);
                 DrawManager.AlignX = TextAlign.Center;
                 DrawManager.AlignY = TextAlign.Top;
                 for (int i = 0; i < lHelp.Count; i++)
@@ -710,14 +710,14 @@ namespace SpaceSpheres.Content
             DrawManager.AlignY = TextAlign.Top;
             DrawManager.Alpha = 1f;
             DrawManager.Blend = Color.White;
-            DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 3));
+            DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 3));
             DrawManager.Y += 20;
-            DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 5));
+            DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 5));
             DrawManager.Y -= 20;
             DrawManager.X += 160;
-            DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 0));
+            DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 0));
             DrawManager.Y += 20;
-            DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 2));
+            DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 2));
             // The sprite cursor is drawn only in mouse mode, at the mouse's world position.
             if (this.mMouseMode)
             {
@@ -726,7 +726,7 @@ namespace SpaceSpheres.Content
                 DrawManager.Y = (int)lMousePosition.Y;
                 DrawManager.Alpha = 1f;
                 DrawManager.Blend = Color.White;
-                DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet(0);
+                DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet((int)ContentSpriteSheets.sprSystem);
                 DrawManager.StoredSprite = DrawManager.StoredSheet.Find("cursor");
                 DrawManager.DrawSprite(DrawManager.StoredSprite, 0f, DrawManager.StoredSprite.Center);
             }

@@ -22,7 +22,7 @@ namespace SpaceSpheres.Content
 
         public Meteor()
         {
-            DrawableSprite newImage = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "meteor"), Vector2.Zero);
+            DrawableSprite newImage = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "meteor"), Vector2.Zero);
             newImage.Origin = newImage.OriginCenter;
             newImage.Visible = false;
             newImage.Frame = RandomHelper.Random(0, newImage.Image.Frames);
@@ -54,7 +54,7 @@ namespace SpaceSpheres.Content
                 // The hit sound plays once for every mask, including masks that are turned off, so
                 // a single hit produces nine sounds.
                 for (Int32 i = 0; i < mCollideList.Count; i++)
-                    GameBase.Sound.PlaySoundPositionalOrphaned(103, this.GetCollide(i).Position, 1, 0, RandomHelper.Random(-0.4f, 0.4f));
+                    GameBase.Sound.PlaySoundPositionalOrphaned((int)ContentSounds.sfxMeteorBounce, this.GetCollide(i).Position, 1, 0, RandomHelper.Random(-0.4f, 0.4f));
             }
         }
         public override void Draw(SpriteBatch pSpriteBatch, Scene pScene, Vector2 pPosition, Single pBaseDepth, Single pLayerDivision)

@@ -47,9 +47,9 @@ namespace SpaceSpheres.Content
 		public PauseMenu()
 			: base()
 		{
-			mStringOn = new StringReference(0, 10, 0); // "On"
-			mStringOff = new StringReference(0, 10, 1); // "Off"
-			mStringTitle = new StringReference(0, 5, 0); // "Pause"
+			mStringOn = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 0); // "On"
+			mStringOff = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 1); // "Off"
+			mStringTitle = new StringReference((int)ContentStrings.strText, (int)ContentSubStrings.Title, 0); // "Pause"
 
 			mOptions = new MenuOption[5];
 		}
@@ -106,17 +106,17 @@ namespace SpaceSpheres.Content
 					{
 						// Slots 0 to 2 are labels or spacers and stay inactive, so only 3 and 4
 						// can be reached or chosen.
-						mOptions[0].SetText(0, 10, 6);
+						mOptions[0].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 6);
 						mOptions[0].SetLabels(true, false, true);
 						mOptions[0].SetOption(OptionType.None, false);
-						mOptions[1].SetText(0, 10, 5);
+						mOptions[1].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 5);
 						mOptions[1].SetLabels(true, false, true);
 						mOptions[1].SetOption(OptionType.None, false);
 						mOptions[2].SetLabels(false, true, false);
-						mOptions[3].SetText(0, 10, 2);
+						mOptions[3].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 2);
 						mOptions[3].SetLabels(true, true, false);
 						mOptions[3].SetOption(OptionType.None, false);
-						mOptions[4].SetText(0, 10, 3);
+						mOptions[4].SetText((int)ContentStrings.strText, (int)ContentSubStrings.MenuStandard, 3);
 						mOptions[4].SetLabels(true, true, false);
 						mOptions[4].SetOption(OptionType.None, false);
 					}
@@ -260,7 +260,7 @@ namespace SpaceSpheres.Content
 			DrawManager.DepthDivisor = (int)pLayerDivision * 400;
 			DrawManager.AlignX = TextAlign.Center;
 			DrawManager.AlignY = TextAlign.Top;
-			DrawManager.Font = GameBase.Resources.GetSpriteFont(10);
+			DrawManager.Font = GameBase.Resources.GetSpriteFont((int)ContentSpriteFonts.fntTitle);
 
 			// Background
 			DrawManager.Alpha = 0.85f;
@@ -276,7 +276,7 @@ namespace SpaceSpheres.Content
 			DrawManager.Y = 32;
 			DrawManager.DrawText(mStringTitle, 1f, 1f, 0f);
 
-			DrawManager.Font = GameBase.Resources.GetSpriteFont(0);
+			DrawManager.Font = GameBase.Resources.GetSpriteFont((int)ContentSpriteFonts.fntHud);
 			DrawManager.X = cLineX;
 			DrawManager.Y = cLineY;
 			DrawManager.AlignX = TextAlign.Start;
@@ -324,14 +324,14 @@ namespace SpaceSpheres.Content
 			DrawManager.AlignY = TextAlign.Top;
 			DrawManager.Alpha = 1f;
 			DrawManager.Blend = Color.White;
-			DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 3), 1f, 1f, 0f);
+			DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 3), 1f, 1f, 0f);
 			DrawManager.Y += cLineHeight;
-			DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 5), 1f, 1f, 0f);
+			DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 5), 1f, 1f, 0f);
 			DrawManager.Y -= cLineHeight;
 			DrawManager.X += 160;
-			DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 0), 1f, 1f, 0f);
+			DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 0), 1f, 1f, 0f);
 			DrawManager.Y += cLineHeight;
-			DrawManager.DrawText(GameBase.Resources.GetString(0, 50, 2), 1f, 1f, 0f);
+			DrawManager.DrawText(GameBase.Resources.GetString((int)ContentStrings.strText, (int)ContentSubStrings.ScreenPrompts, 2), 1f, 1f, 0f);
 
 			if (mMouseMode)
 			{
@@ -340,7 +340,7 @@ namespace SpaceSpheres.Content
 				DrawManager.Y = (int)lMouse.Y;
 				DrawManager.Alpha = 1f;
 				DrawManager.Blend = Color.White;
-				DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet(0);
+				DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet((int)ContentSpriteSheets.sprSystem);
 				DrawManager.StoredSprite = DrawManager.StoredSheet.Find("cursor"); // Cursor
 				DrawManager.DrawSprite(DrawManager.StoredSprite, 0f, DrawManager.StoredSprite.Center, 1f, 1f, 0f);
 			}

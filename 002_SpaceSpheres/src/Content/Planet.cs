@@ -35,7 +35,7 @@ namespace SpaceSpheres.Content
             mBounceMultiplier = 0;
             
 
-            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "planetSmall"), Vector2.Zero);
+            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "planetSmall"), Vector2.Zero);
             Image.Origin = Image.OriginCenter;
 
             
@@ -44,7 +44,7 @@ namespace SpaceSpheres.Content
             mClouds = new DrawableSprite[RandomHelper.IRandom(1, 3)];
             for (int a = 0; a < mClouds.Length; a++)
             {
-                mClouds[a] = new DrawableSprite(GameBase.Resources.GetSprite(2, "planetMediumClouds"), Vector2.Zero);
+                mClouds[a] = new DrawableSprite(GameBase.Resources.GetSprite((int)ContentSpriteSheets.sprObjects, "planetMediumClouds"), Vector2.Zero);
                 mClouds[a].Origin = mClouds[a].OriginCenter;
                 mClouds[a].Frame = RandomHelper.Random(0, mClouds[a].Image.Frames);
                 mClouds[a].FrameSpeed = RandomHelper.Random(1.0f / 90, 1.0f / 60);
@@ -163,7 +163,7 @@ namespace SpaceSpheres.Content
                     tButtonNumber = "B";
             }
 
-            DrawManager.Font = GameBase.Instance.ResourceManager.GetSpriteFont(0);
+            DrawManager.Font = GameBase.Instance.ResourceManager.GetSpriteFont((int)ContentSpriteFonts.fntHud);
             DrawManager.AlignX = TextAlign.Center;
             DrawManager.AlignY = TextAlign.Center;
 
@@ -201,7 +201,7 @@ namespace SpaceSpheres.Content
                     {
                         DrawManager.Blend = Color.White;
                         DrawManager.Alpha = 1;
-                        DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet(2);
+                        DrawManager.StoredSheet = GameBase.Resources.GetSpriteSheet((int)ContentSpriteSheets.sprObjects);
                         DrawManager.StoredSprite = DrawManager.StoredSheet.Find("xboxButtons");
                         DrawManager.DrawSprite(DrawManager.StoredSprite, tButtonFrame, DrawManager.StoredSprite.Center);
                     }

@@ -48,7 +48,7 @@ namespace SpaceSpheres.Content
             DrawManager.Y = (Int32)mMousePosition.Y;
             DrawManager.Blend = Color.Gold;
             DrawManager.Alpha = 1;
-            DrawManager.StoredSprite = GameBase.Instance.ResourceManager.GetSprite(0, "cursor");
+            DrawManager.StoredSprite = GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprSystem, "cursor");
             DrawManager.DrawSprite(DrawManager.StoredSprite, 0, DrawManager.StoredSprite.Center, 1, 1, 0);
 
         }

@@ -14,7 +14,7 @@ namespace SpaceSpheres.Content
         public PlanetMedium()
             : base()
         {
-            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "planetMedium"), Vector2.Zero);
+            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "planetMedium"), Vector2.Zero);
             Image.Origin = Image.OriginCenter;
             Image.Visible = false;
 
@@ -36,7 +36,7 @@ namespace SpaceSpheres.Content
             // Set before fInitializeGravity because the collision masks read mRadius.
             tProcess.mRadius = 79.5f;
 
-            tProcess.fInitializeGravity(119.5f, 0.04f, new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "planetMediumGravity"), Vector2.Zero));
+            tProcess.fInitializeGravity(119.5f, 0.04f, new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "planetMediumGravity"), Vector2.Zero));
 
             return tProcess;
         }

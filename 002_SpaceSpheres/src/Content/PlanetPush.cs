@@ -15,7 +15,7 @@ namespace SpaceSpheres.Content
         public PlanetPush()
             : base()
         {
-            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "planetMedium"), Vector2.Zero);
+            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "planetMedium"), Vector2.Zero);
             Image.Origin = Image.OriginCenter;
             Image.Visible = false;
 
@@ -44,7 +44,7 @@ namespace SpaceSpheres.Content
             tProcess.mRadius = 119.5f;
 
             // Negative strength makes the well push the ship away instead of pulling it.
-            tProcess.fInitializeGravity(119.5f, -0.03f, new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "planetMediumGravity"), Vector2.Zero));
+            tProcess.fInitializeGravity(119.5f, -0.03f, new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "planetMediumGravity"), Vector2.Zero));
 
             return tProcess;
         }

@@ -14,7 +14,7 @@ namespace SpaceSpheres.Content
         public PlanetSmall()
             : base()
         {
-            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "planetSmall"), Vector2.Zero);
+            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "planetSmall"), Vector2.Zero);
             Image.Origin = Image.OriginCenter;
             Image.Visible = false;
 
@@ -38,7 +38,7 @@ namespace SpaceSpheres.Content
             // Set before fInitializeGravity because the collision masks read mRadius.
             tProcess.mRadius = 39.5f;
 
-            tProcess.fInitializeGravity(79.5f, 0.03f, new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "planetSmallGravity"), Vector2.Zero));
+            tProcess.fInitializeGravity(79.5f, 0.03f, new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "planetSmallGravity"), Vector2.Zero));
 
             return tProcess;
         }

@@ -24,15 +24,15 @@ namespace SpaceSpheres.Content
 
         public PlayerShip() : base()
         {
-            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "playerShip"), Vector2.Zero);
+            Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "playerShip"), Vector2.Zero);
             this.Image.Origin = this.Image.OriginCenter;
 
             this.Image.Visible = false;
 
             // Both loops start at construction; they are only moved and re-levelled in Update,
             // never restarted.
-            mSoundGravity = GameBase.Sound.LoopSoundPositional(104, this.Position);
-            mSoundEngine = GameBase.Sound.LoopSoundPositional(105, this.Position);
+            mSoundGravity = GameBase.Sound.LoopSoundPositional((int)ContentSounds.sfxGravityWhine, this.Position);
+            mSoundEngine = GameBase.Sound.LoopSoundPositional((int)ContentSounds.sfxEngineRoar, this.Position);
         }
         #region initialize
         public static PlayerShip Create(Scene pScene, Vector2 pPosition)
@@ -69,8 +69,8 @@ namespace SpaceSpheres.Content
                 pScene.Find<ParticleSystem>(7, 0).AddParticleCircle(this.X, this.Y, (int)mRadius, ParticleType.GetType("spark"), 25);
                 pScene.Find<ParticleSystem>(7, 0).AddParticleCircle(this.X, this.Y, (int)mRadius, ParticleType.GetType("shrapnel"), 12);
                 // Played twice with independent random pitch so the explosion sounds layered.
-                GameBase.Sound.PlaySoundPositional(100, this.Position, 1, 0, RandomHelper.Random(-0.4f, 0.4f));
-                GameBase.Sound.PlaySoundPositional(100, this.Position, 1, 0, RandomHelper.Random(-0.4f, 0.4f));
+                GameBase.Sound.PlaySoundPositional((int)ContentSounds.sfxExplosionShot, this.Position, 1, 0, RandomHelper.Random(-0.4f, 0.4f));
+                GameBase.Sound.PlaySoundPositional((int)ContentSounds.sfxExplosionShot, this.Position, 1, 0, RandomHelper.Random(-0.4f, 0.4f));
                 pScene.Find<LevelManager>(7, 0).SetState(LevelState.Failure);
                 Entity.Destroy(pScene, this);
                 return false;

@@ -18,7 +18,7 @@ namespace SpaceSpheres.Content
 		public PlayerTarget()
 			: base()
 		{
-			Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite(2, "playerShip"),
+			Image = new DrawableSprite(GameBase.Instance.ResourceManager.GetSprite((int)ContentSpriteSheets.sprObjects, "playerShip"),
 				Vector2.Zero);
 			// Centred origin keeps every wrapped copy centred on the same point as the circular
 			// mask.
