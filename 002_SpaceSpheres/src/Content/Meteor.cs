@@ -38,7 +38,7 @@ namespace SpaceSpheres.Content
         {
             Meteor newMeteor = Entity.fCreate<Meteor>(pScene, 8);
             newMeteor.Position = pPosition;
-            newMeteor.fInitializeGravity();
+            newMeteor.fInitializeMasks();
             return newMeteor;
         }
         public override void Update(Scene pScene)
@@ -77,7 +77,7 @@ namespace SpaceSpheres.Content
         /// Mask 0 is the real circle. The other eight are placed one screen width and/or height
         /// away, which fCheckCollisionChildren depends on.
         /// </summary>
-        private void fInitializeGravity()
+        private void fInitializeMasks()
         {
             CollisionMaskCircle newCircle = new CollisionMaskCircle(mRadius);
             AddCollide(newCircle);

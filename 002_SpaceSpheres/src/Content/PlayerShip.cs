@@ -40,7 +40,7 @@ namespace SpaceSpheres.Content
             PlayerShip tProcess = Entity.fCreate<PlayerShip>(pScene, 8);
 
             tProcess.Position = pPosition;
-            tProcess.fInitializeGravity();
+            tProcess.fInitializeMasks();
 
             return tProcess;
         }
@@ -150,7 +150,7 @@ namespace SpaceSpheres.Content
         #endregion
 
         
-        void fInitializeGravity()
+        void fInitializeMasks()
         {
             // Mask 0 sits on the ship; the other eight are offset by one screen in each direction
             // so contacts across the wrap edge are detected.
