@@ -16,7 +16,7 @@ namespace renvaRia
 		{
 			this.mMaxBits = (UInt32)(pLength);
 			// The word count rounds up. For example, 33 bits need 2 words and 0 bits need 0 words.
-			this.mValues = new UInt32[(int)Math.Ceiling((float)mMaxBits / 32.0f)];
+			this.mValues = new UInt32[(int)Math.Ceiling(mMaxBits / 32.0f)];
 		}
 
 		public static UInt32 Bit(UInt32 pPosition)

@@ -171,7 +171,7 @@ namespace renvaRia
 
 				// The text is indented and wrapped at 450 pixels. Y then moves down 12 pixels for
 				// each wrapped line.
-				String s = StringHelper.Wrap(String.Format("     {0}", this.mDebugMessages[i].message, 10), DrawManager.Font, 450.0f);
+				String s = StringHelper.Wrap(String.Format("     {0}", this.mDebugMessages[i].message), DrawManager.Font, 450.0f);
 				DrawManager.DrawText(s, 1.0f, 1.0f, 0.0f);
 				DrawManager.Y += (StringHelper.SplitLines(s)).Length * 12;
 				
