@@ -114,7 +114,7 @@ namespace renvaRia.Graphics
 				pOrigin,
 				new Vector2(pScaleX, pScaleY),
 				SpriteEffect,
-				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
+				DepthAdjusted
 			);
 			// Each drawn item moves the running depth one step, so the count grows only when
 			// something was actually drawn, not when it was culled.
@@ -140,7 +140,7 @@ namespace renvaRia.Graphics
 				pImage.Origin,
 				new Vector2(pImage.ScaleX, pImage.ScaleY),
 				SpriteEffect,
-				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
+				DepthAdjusted
 			);
 			sDepthObjectCount++;
 		}
@@ -180,7 +180,7 @@ namespace renvaRia.Graphics
 				tOrigin,
 				new Vector2(pScaleX, pScaleY),
 				SpriteEffect,
-				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
+				DepthAdjusted
 			);
 			sDepthObjectCount++;
 		}
@@ -217,7 +217,7 @@ namespace renvaRia.Graphics
 				tOrigin,
 				new Vector2(pScaleX, pScaleY),
 				SpriteEffect,
-				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
+				DepthAdjusted
 			);
 			sDepthObjectCount++;
 		}
@@ -257,7 +257,7 @@ namespace renvaRia.Graphics
 				tOrigin,
 				new Vector2(pScaleX, pScaleY),
 				SpriteEffect,
-				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
+				DepthAdjusted
 			);
 			sDepthObjectCount++;
 		}
@@ -279,7 +279,7 @@ namespace renvaRia.Graphics
 				Vector2.Zero,
 				Vector2.One,
 				SpriteEffect,
-				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
+				DepthAdjusted
 			);
 			sDepthObjectCount++;
 		}
@@ -305,7 +305,7 @@ namespace renvaRia.Graphics
 				sPixelOrigin,
 				new Vector2(tLength, LineWidth),
 				SpriteEffect,
-				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
+				DepthAdjusted
 			);
 			sDepthObjectCount++;
 		}
@@ -334,7 +334,7 @@ namespace renvaRia.Graphics
 				pOrigin,
 				new Vector2(pRectangle.Width * pScaleX, pRectangle.Height * pScaleY),
 				SpriteEffect,
-				MathHelper.Clamp(sBaseDepth - ((float)sDepthObjectCount / sDepthDivisor), 0f, 1f)
+				DepthAdjusted
 			);
 			sDepthObjectCount++;
 		}
